@@ -1,0 +1,7 @@
+namespace LitJson
+{
+    /// <summary>
+    /// Creates empty JSON nodes during mapping.
+    /// </summary>
+    public delegate IJsonWrapper WrapperFactory ();
+}
