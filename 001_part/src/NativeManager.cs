@@ -132,12 +132,13 @@ public class NativeManager : MonoBehaviour
 
     public static void openUrl(string url)
     {
-        // Both branches have no body, so openUrl does nothing.
+        // Android opens the URL through Unity; the iOS branch has no body, so there it does nothing.
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
         }
         else if (Application.platform == RuntimePlatform.Android)
         {
+            Application.OpenURL(url);
         }
     }
 

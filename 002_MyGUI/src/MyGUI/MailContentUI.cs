@@ -1,4 +1,5 @@
 using UnityEngine;
+using Data;
 using Data.Classes;
 using Core;
 

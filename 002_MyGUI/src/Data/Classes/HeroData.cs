@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Xml.Linq;
+using UnityEngine;
 using Data.Classes.ActionData;
 
 namespace Data.Classes
@@ -41,6 +43,19 @@ namespace Data.Classes
             UpExp = node.ElementOrDefault("UpExp").Int32Value();
             Money = node.ElementOrDefault("Money").Int32Value();
             Action = new ActionInfo(node.ElementOrDefault("Action"));
+        }
+
+        /// <summary>
+        /// Saves all the role's soldiers to PlayerPrefs under its RoleID. The only soldiers the client
+        /// holds are the units in training (userData.SoldierJobs), stored as "JobID|||BuildID|||ETime|||ObjName"
+        /// records joined by "||||", as SaveData stores its records.
+        /// </summary>
+        public static void SoldierSaveAll()
+        {
+            UserData user = GameData.gameData.userData;
+            PlayerPrefs.SetString("soldier" + user.RoleID, string.Join("||||", user.SoldierJobs.Values.Select(j =>
+                j.JobID + "|||" + j.BuildID + "|||" + j.ETime.ToString("yyyy-MM-dd HH:mm:ss") + "|||" + j.ObjName).ToArray()));
+            PlayerPrefs.Save();
         }
     }
 }

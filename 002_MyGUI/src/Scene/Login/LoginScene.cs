@@ -791,7 +791,7 @@ namespace Scene.Login {
 			AccountData.cylero.Save();
 			MessageBox.CloseAll();
 			ChatUI.chatUI.Close();
-			Game.game.ChangeScene(new CityScene());
+			Game.game.ChangeScene(new CityScene(), null);
 			Game.game.battleProcessor.Start();
 			HeroData.SoldierSaveAll();
 			

@@ -1,0 +1,53 @@
+using UnityEngine;
+using Data;
+using Data.Classes;
+using MyGUI;
+
+namespace Scene.Planet
+{
+    /// <summary>
+    /// The planet of a city (the int given to Init): the city to tap to enter it.
+    /// </summary>
+    public class PlanetScene : IScene
+    {
+        private int cityID;
+
+        public string SceneName { get { return "Planet"; } }
+
+        public void Init(object args)
+        {
+            cityID = (int)args;
+        }
+
+        public void Release()
+        {
+            // The scene holds nothing beyond the city's id.
+        }
+
+        public void Logic(bool enabled)
+        {
+            // The city is read from the role's data when drawn.
+        }
+
+        public void Render()
+        {
+            // Nothing is drawn outside the GUI.
+        }
+
+        public void OnGUI(bool enabled)
+        {
+            CityData city;
+            if (!GameData.gameData.userData.Citys.TryGetValue(cityID, out city))
+            {
+                return;
+            }
+            GUI2X.Label(new Rect(10, 10, Game.screenWidth - 20, 20), "Planet: choose a city", GUIStyles.textFieldWhite);
+            GUI.enabled = enabled;
+            if (SoundButton.OnGUI(new Rect(10, 36, Game.screenWidth - 20, 26), city.CityName, GUIStyles.button))
+            {
+                Game.game.ChangeScene(new Scene.City.CityScene(), cityID);
+            }
+            GUI.enabled = true;
+        }
+    }
+}

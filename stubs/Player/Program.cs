@@ -1,0 +1,148 @@
+// Stand-in for the host: the phone and Unity's player loop. Builds what the game's scene holds, runs
+// frames and reads commands from standard input, one per line (see Run).
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+	public static class Program
+	{
+		private const int SettleFrames = 2;
+
+		public static int Main(string[] args)
+		{
+			Console.InputEncoding = System.Text.Encoding.UTF8;
+			EngineHost.Reset();
+			SetScreenFromSetting();
+
+			// The scene: "Game" with the bgm source first, the sfx source second, then Game itself;
+			// the native managers (their Awake renames the objects).
+			GameObject game = new GameObject("Game");
+			game.AddComponent<AudioSource>();
+			game.AddComponent<AudioSource>();
+			game.AddComponent<Game>();
+			new GameObject("NativeManager").AddComponent<NativeManager>();
+			new GameObject("FacebookManager").AddComponent<FacebookManager>();
+			new GameObject("TwitterManager").AddComponent<TwitterManager>();
+			new GameObject("GameCenterManager").AddComponent<GameCenterManager>();
+
+			EngineHost.Frame();
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				if (!Run(line.Trim()))
+				{
+					break;
+				}
+				Console.Out.Flush();
+			}
+			return 0;
+		}
+
+		// PLAYER_SCREEN=WxH overrides the 480x320 default.
+		private static void SetScreenFromSetting()
+		{
+			string s = Environment.GetEnvironmentVariable("PLAYER_SCREEN");
+			string[] p = (s ?? string.Empty).Split('x');
+			int w, h;
+			if (p.Length == 2 && int.TryParse(p[0], out w) && int.TryParse(p[1], out h))
+			{
+				EngineHost.SetScreen(w, h);
+			}
+		}
+
+		private static bool Run(string line)
+		{
+			if (line.Length == 0)
+			{
+				return true;
+			}
+			int space = line.IndexOf(' ');
+			string cmd = space < 0 ? line : line.Substring(0, space);
+			string rest = space < 0 ? string.Empty : line.Substring(space + 1);
+			float[] n = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+				.Select(x => float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
+			switch (cmd)
+			{
+				case "quit":
+					return false;
+				case "screen":
+					foreach (DrawnControl c in EngineHost.Drawn)
+					{
+						Console.WriteLine("{0} \"{1}\" {2},{3},{4},{5}{6}", c.kind, c.text.Replace("\n", "\\n"),
+							F(c.rect.x), F(c.rect.y), F(c.rect.width), F(c.rect.height), c.enabled ? string.Empty : " (disabled)");
+					}
+					return true;
+				case "frames" when n.Length == 1 && n[0] >= 0:
+					Frames((int)n[0]);
+					return true;
+				case "click":
+					DrawnControl target = Find(rest, true) ?? Find(rest, false);
+					if (target == null)
+					{
+						Console.WriteLine("not found: " + rest);
+						return true;
+					}
+					Tap(target.rect.center.x, target.rect.center.y);
+					break;
+				case "tap" when n.Length == 2 && !n.Any(float.IsNaN):
+					Tap(n[0], n[1]);
+					break;
+				case "drag" when n.Length == 4 && !n.Any(float.IsNaN):
+					EngineHost.SetMouse(n[0], n[1], true);
+					EngineHost.Frame();
+					for (int i = 1; i <= 5; i++)
+					{
+						EngineHost.SetMouse(n[0] + (n[2] - n[0]) * i / 5, n[1] + (n[3] - n[1]) * i / 5, true);
+						EngineHost.Frame();
+					}
+					EngineHost.SetMouse(n[2], n[3], false);
+					EngineHost.Frame();
+					break;
+				case "wheel" when n.Length == 1 && (n[0] == 1 || n[0] == -1):
+					EngineHost.SetWheel(n[0]);
+					EngineHost.Frame();
+					break;
+				case "type" when rest.Length > 0:
+					EngineHost.TypeText(rest);
+					EngineHost.Frame();
+					break;
+				default:
+					Console.WriteLine("unknown command");
+					return true;
+			}
+			Frames(SettleFrames);
+			return true;
+		}
+
+		private static void Frames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				EngineHost.Frame();
+			}
+		}
+
+		private static void Tap(float x, float y)
+		{
+			EngineHost.SetMouse(x, y, true);
+			EngineHost.Frame();
+			EngineHost.SetMouse(x, y, false);
+			EngineHost.Frame();
+		}
+
+		// The last-drawn enabled clickable control whose text equals (else contains) the text.
+		private static DrawnControl Find(string text, bool exact)
+		{
+			return EngineHost.Drawn.LastOrDefault(c => c.enabled && c.kind != "label" && c.kind != "box" && c.kind != "texture"
+				&& (exact ? c.text == text : c.text.Contains(text)));
+		}
+
+		private static string F(float v)
+		{
+			return v.ToString("0.##", CultureInfo.InvariantCulture);
+		}
+	}
+}
