@@ -15,20 +15,8 @@ namespace Player
 		{
 			Console.InputEncoding = System.Text.Encoding.UTF8;
 			EngineHost.Reset();
-			SetScreenFromSetting();
 
-			// The scene: "Game" with the bgm source first, the sfx source second, then Game itself;
-			// the native managers (their Awake renames the objects).
-			GameObject game = new GameObject("Game");
-			game.AddComponent<AudioSource>();
-			game.AddComponent<AudioSource>();
-			game.AddComponent<Game>();
-			new GameObject("NativeManager").AddComponent<NativeManager>();
-			new GameObject("FacebookManager").AddComponent<FacebookManager>();
-			new GameObject("TwitterManager").AddComponent<TwitterManager>();
-			new GameObject("GameCenterManager").AddComponent<GameCenterManager>();
-
-			EngineHost.Frame();
+			CreateScene();
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
@@ -41,19 +29,24 @@ namespace Player
 			return 0;
 		}
 
-		// PLAYER_SCREEN=WxH overrides the 480x320 default.
-		private static void SetScreenFromSetting()
+		// The scene: "Game" with the bgm source first, the sfx source second, then Game itself; the
+		// native managers (their Awake renames the objects). Then the first frame.
+		public static void CreateScene()
 		{
-			string s = Environment.GetEnvironmentVariable("PLAYER_SCREEN");
-			string[] p = (s ?? string.Empty).Split('x');
-			int w, h;
-			if (p.Length == 2 && int.TryParse(p[0], out w) && int.TryParse(p[1], out h))
-			{
-				EngineHost.SetScreen(w, h);
-			}
+			GameObject game = new GameObject("Game");
+			game.AddComponent<AudioSource>();
+			game.AddComponent<AudioSource>();
+			game.AddComponent<Game>();
+			new GameObject("NativeManager").AddComponent<NativeManager>();
+			new GameObject("FacebookManager").AddComponent<FacebookManager>();
+			new GameObject("TwitterManager").AddComponent<TwitterManager>();
+			new GameObject("GameCenterManager").AddComponent<GameCenterManager>();
+
+			Step();
 		}
 
-		private static bool Run(string line)
+		// Runs one command line; false on quit.
+		public static bool Run(string line)
 		{
 			if (line.Length == 0)
 			{
@@ -92,22 +85,22 @@ namespace Player
 					break;
 				case "drag" when n.Length == 4 && !n.Any(float.IsNaN):
 					EngineHost.SetMouse(n[0], n[1], true);
-					EngineHost.Frame();
+					Step();
 					for (int i = 1; i <= 5; i++)
 					{
 						EngineHost.SetMouse(n[0] + (n[2] - n[0]) * i / 5, n[1] + (n[3] - n[1]) * i / 5, true);
-						EngineHost.Frame();
+						Step();
 					}
 					EngineHost.SetMouse(n[2], n[3], false);
-					EngineHost.Frame();
+					Step();
 					break;
 				case "wheel" when n.Length == 1 && (n[0] == 1 || n[0] == -1):
 					EngineHost.SetWheel(n[0]);
-					EngineHost.Frame();
+					Step();
 					break;
 				case "type" when rest.Length > 0:
 					EngineHost.TypeText(rest);
-					EngineHost.Frame();
+					Step();
 					break;
 				default:
 					Console.WriteLine("unknown command");
@@ -121,16 +114,23 @@ namespace Player
 		{
 			for (int i = 0; i < count; i++)
 			{
-				EngineHost.Frame();
+				Step();
 			}
+		}
+
+		// One frame in real time, as a phone runs them, so that the servers' replies arrive between frames.
+		private static void Step()
+		{
+			EngineHost.Frame();
+			System.Threading.Thread.Sleep(33);
 		}
 
 		private static void Tap(float x, float y)
 		{
 			EngineHost.SetMouse(x, y, true);
-			EngineHost.Frame();
+			Step();
 			EngineHost.SetMouse(x, y, false);
-			EngineHost.Frame();
+			Step();
 		}
 
 		// The last-drawn enabled clickable control whose text equals (else contains) the text.

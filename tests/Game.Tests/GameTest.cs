@@ -1,0 +1,143 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GameTests
+{
+	/// <summary>
+	/// Each test gets its own game server stand-in (a process on a free port of 127.0.0.1), its own
+	/// persistent data folder and a fresh scene built as the Player builds it, driven by the Player's
+	/// commands.
+	/// </summary>
+	public abstract class GameTest : IDisposable
+	{
+		protected readonly int port;
+		protected readonly string dataPath;
+		private Process server;
+
+		protected GameTest()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " --port " + port)
+			{
+				RedirectStandardOutput = true,
+			});
+			server.StandardOutput.ReadLine();
+			dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", null);
+			EngineHost.SetHosts(new System.Collections.Generic.Dictionary<string, string>
+			{
+				{ "gameserver.example", "127.0.0.1:" + port },
+				{ "ajax.googleapis.com", "127.0.0.1:" + port },
+			});
+		}
+
+		/// <summary>
+		/// Starts the game as a fresh process would: static state of the game and the SDK stand-in is
+		/// dropped, the scene is built and the login screen runs.
+		/// </summary>
+		protected void StartGame()
+		{
+			// Handlers of static events belong to the objects of the last start; the accounts keep theirs.
+			Type[] accounts = { typeof(FacebookManager), typeof(TwitterManager), typeof(GameCenterManager) };
+			foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !accounts.Contains(t)))
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (!field.IsInitOnly && typeof(Delegate).IsAssignableFrom(field.FieldType))
+					{
+						field.SetValue(null, null);
+					}
+				}
+			}
+			typeof(SaveData).GetField("_saveData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			typeof(Game).Assembly.GetType("MyGUI.Share.ShareManager").GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			((System.Collections.IList)typeof(MessageBox).GetField("boxes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+			Data.GameData.Dispose();
+			EngineHost.Reset();
+			EngineHost.SetPersistentDataPath(dataPath);
+			Player.Program.CreateScene();
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds, giving the servers' replies time to arrive.
+		/// </summary>
+		protected bool Until(Func<bool> condition, int frames = 300)
+		{
+			for (int i = 0; i < frames && !condition(); i++)
+			{
+				EngineHost.Frame();
+				Thread.Sleep(5);
+			}
+			return condition();
+		}
+
+		protected bool Shows(string text)
+		{
+			return EngineHost.Drawn.Any(c => c.text != null && c.text.Contains(text));
+		}
+
+		protected bool WaitFor(string text)
+		{
+			return Until(() => Shows(text));
+		}
+
+		protected void Run(string command)
+		{
+			Player.Program.Run(command);
+		}
+
+		/// <summary>
+		/// Waits until a control with the text can be clicked (windows slide in first), then clicks it.
+		/// </summary>
+		protected void Click(string text)
+		{
+			Assert.True(Until(() => EngineHost.Drawn.Any(c => c.enabled && c.text == text && c.kind != "label" && c.kind != "box")), "no " + text);
+			Run("click " + text);
+		}
+
+		/// <summary>
+		/// Signs in through the dashboard, picks the server and waits for the city.
+		/// </summary>
+		protected void EnterCity(string userId = null)
+		{
+			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", userId);
+			StartGame();
+			Click("Login");
+			Click("Enter Game");
+			Click("Stand-in Server");
+			Click("OK");
+			Assert.True(Until(() => Game.game.scene is Scene.City.CityScene && Data.GameData.gameData.Logined));
+		}
+
+		protected string Get(string path)
+		{
+			using (WebClient client = new WebClient())
+			{
+				return client.DownloadString("http://127.0.0.1:" + port + path);
+			}
+		}
+
+		public void Dispose()
+		{
+			server.Kill();
+			server.WaitForExit();
+			if (Directory.Exists(dataPath))
+			{
+				Directory.Delete(dataPath, true);
+			}
+		}
+	}
+}
