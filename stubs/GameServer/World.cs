@@ -218,7 +218,7 @@ namespace GameServer
 					int resID = I(build, "AddResID");
 					if (T(build, "NextCollectTime") > now && !(task == 3 && resID == 10001) && !(task == 4 && resID == 10002))
 					{
-						return "Nothing to collect yet.";
+						return "Nothing to collect yet.\\nCome back later.";
 					}
 					XElement res = BuildRes(I(build, "BuildRes"));
 					int count = I(res, "ResCount") * Math.Max(1, I(build, "Level"));
@@ -478,7 +478,7 @@ namespace GameServer
 					{
 						return "No such job.";
 					}
-					int longHour = (int)Math.Ceiling(((T(job, "ETime") - T(job, "STime")).TotalSeconds - 1) / 3600);
+					int longHour = (int)Math.Ceiling((T(job, "ETime") - T(job, "STime")).TotalSeconds / 3600);
 					int elapsed = (int)Math.Floor((now - T(job, "STime")).TotalHours);
 					price *= longHour + elapsed;
 					break;

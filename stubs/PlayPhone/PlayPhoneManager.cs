@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using com.playphone.multinet;
 using com.unity3d.player;
 using UnityEngine;
@@ -52,18 +53,14 @@ namespace com.playphone.games.battlenova
 			Report("ViewDoGoBack", string.Empty);
 		}
 
-		// Billing answers unpaid, unless a test has paid the next purchase with PayNextPurchase.
+		// Billing answers unpaid, unless a test has paid the next purchase with PayNextPurchase. The answer
+		// comes after the SDK's own checkout screen, half a second here.
 		public static void PurchaseProduct(string id, int num)
 		{
-			if (paidTransaction != null)
-			{
-				Report("CheckoutVShopPackSuccess", id + "|||" + paidTransaction);
-				paidTransaction = null;
-			}
-			else
-			{
-				Report("CheckoutVShopPackFail", "-998|||The purchase was not paid.");
-			}
+			string method = paidTransaction != null ? "CheckoutVShopPackSuccess" : "CheckoutVShopPackFail";
+			string arg = paidTransaction != null ? id + "|||" + paidTransaction : "-998|||The purchase was not paid.";
+			paidTransaction = null;
+			Task.Delay(500).ContinueWith(t => Report(method, arg));
 		}
 
 		// For tests only: the next PurchaseProduct succeeds with this transaction id.

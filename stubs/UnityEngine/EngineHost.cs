@@ -15,6 +15,7 @@ namespace UnityEngine
 		public Rect rect;
 		public bool enabled;
 		public bool on;			// toggle state, selected grid cell, focused text field
+		public Color color;		// a styled label's text colour
 
 		public override string ToString()
 		{

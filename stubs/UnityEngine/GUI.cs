@@ -199,12 +199,12 @@ namespace UnityEngine
 		}
 
 		// Records the control; returns its visible screen rect (empty when fully clipped, then not recorded).
-		private static Rect Record(string kind, string text, Rect r, bool on)
+		private static Rect Record(string kind, string text, Rect r, bool on, Color color = default(Color))
 		{
 			Rect visible = Intersect(ToScreen(r), Clip);
 			if (visible.width > 0 && visible.height > 0)
 			{
-				EngineHost.Drawn.Add(new DrawnControl { kind = kind, text = text ?? string.Empty, rect = visible, enabled = enabled, on = on });
+				EngineHost.Drawn.Add(new DrawnControl { kind = kind, text = text ?? string.Empty, rect = visible, enabled = enabled, on = on, color = color });
 			}
 			return visible;
 		}
@@ -225,7 +225,7 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, string text) { Record("label", text, position, false); }
-		public static void Label(Rect position, string text, GUIStyle style) { Record("label", text, position, false); }
+		public static void Label(Rect position, string text, GUIStyle style) { Record("label", text, position, false, style.normal.textColor); }
 		public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image)); }
 		public static void Label(Rect position, GUIContent content) { Record("label", content.Shown, position, false); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("label", content.Shown, position, false); }

@@ -72,11 +72,13 @@ namespace GameTests
 		}
 
 		/// <summary>
-		/// Runs frames until the condition holds, giving the servers' replies time to arrive.
+		/// Runs frames until the condition holds: at most the given number of frames, or with none
+		/// given, as long as the servers' replies may take (15 s).
 		/// </summary>
-		protected bool Until(Func<bool> condition, int frames = 300)
+		protected bool Until(Func<bool> condition, int frames = 0)
 		{
-			for (int i = 0; i < frames && !condition(); i++)
+			Stopwatch watch = Stopwatch.StartNew();
+			for (int i = 0; (frames > 0 ? i < frames : watch.ElapsedMilliseconds < 15000) && !condition(); i++)
 			{
 				EngineHost.Frame();
 				Thread.Sleep(5);
@@ -115,6 +117,7 @@ namespace GameTests
 		{
 			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", userId);
 			StartGame();
+			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
 			Click("Login");
 			Click("Enter Game");
 			Click("Stand-in Server");

@@ -177,7 +177,7 @@ namespace MyGUI
                     // Duration in whole hours, rounded up, where a length that is an exact
                     // multiple of 3600 s does not round up a further hour. For example, 7200 s
                     // gives 2 and 7201 s gives 3.
-                    int longHour = Mathf.CeilToInt((timeLong - 1) / 3600f);
+                    int longHour = Mathf.CeilToInt(timeLong / 3600f);
                     elapsedTime = Mathf.FloorToInt((float)(Data.GameData.gameData.ServerTime - startTime).TotalHours);
                     totalPoint = pointFuncData.Point * longHour * 2;
                     // The full price is twice the hourly rate per hour of length, and each hour

@@ -184,6 +184,7 @@ namespace MyGUI
                         }
                         else
                         {
+                            MessageBox.CloseAll();
                             MessageBox.Show("Purchase successfully, you will get " + temPoint + " C later.", null, null, "OK");
                         }
 

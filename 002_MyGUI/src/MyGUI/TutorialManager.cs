@@ -48,7 +48,7 @@ namespace MyGUI
             NewerTaskResData res;
             string guide = GameData.gameData.envData.NewerTasks.TryGetValue(task, out res) ? res.Guide : string.Empty;
 
-            Rect rect = new Rect(20, Game.screenHeight - 110, Game.screenWidth - 40, 100);
+            Rect rect = new Rect(20, Game.screenHeight - 150, Game.screenWidth - 40, 100);
             GUI2X.BeginGroup(rect, GUIStyles.frameStyle);
             GUI2X.Label(new Rect(8, 6, rect.width - 16, 60), guide, GUIStyles.textFieldWhite);
             GUI.enabled = serialNo == null;

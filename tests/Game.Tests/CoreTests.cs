@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Core;
+using Data.Classes;
+using Scene.City;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests
+{
+	/// <summary>
+	/// Opens the city with the daily prize box dismissed and reaches into the scene's stage.
+	/// </summary>
+	public abstract class CityTest : GameTest
+	{
+		protected CityScene city;
+		protected Stage stage;
+
+		protected void OpenCity()
+		{
+			// The server list of a first start can come after "Enter Game" is clicked; a second start has it saved.
+			StartGame();
+			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
+			EnterCity();
+			Click("OK");
+			Assert.True(Until(() => Game.game.popupManager.Count == 0));
+			city = (CityScene)Game.game.scene;
+			stage = Field<Stage>(city, "stage");
+		}
+
+		protected static T Field<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+		}
+
+		protected Vector3 ToScreen(Sprite2D s, float dx = 0)
+		{
+			return stage.camera.Trans.MultiplyPoint3x4(new Vector3(s.X + dx, s.Y, 0));
+		}
+
+		protected void Drag(float x, float y, float dx, float dy)
+		{
+			Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", x, y, x + dx, y + dy));
+		}
+
+		protected void Tap(Vector3 p)
+		{
+			Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
+		}
+	}
+
+	public class CoreTests : CityTest
+	{
+		[Fact]
+		public void TheCityShowsEachBuildingAtItsPlotAndItsRuins()
+		{
+			OpenCity();
+			CityData data = Field<CityData>(city, "cityData");
+			List<Sprite2D> sprites = stage.maps[0].sprites;
+			foreach (BuildData b in data.Builds.Values)
+			{
+				Sprite2D plot = sprites.Single(s => s.extra == b.X * 1000 + b.Y);
+				BuildingSpr spr = sprites.OfType<BuildingSpr>().Single(s => s.data.ID == b.ID);
+				Assert.Equal((plot.X, plot.Y), (spr.X, spr.Y));
+				Assert.False(plot.visible);
+				Assert.Contains(DrawBatch.batch.flushed, q => q.texture == spr.Image.texture && q.rect.Contains(ToScreen(spr)));
+			}
+			Assert.Equal(data.RuinList.Where(r => r.Count == 1).Select(r => r.ID).OrderBy(id => id),
+				sprites.OfType<LockSpr>().Select(s => s.data.ID).Distinct().OrderBy(id => id));
+		}
+
+		[Fact]
+		public void ATapSelectsTheSpriteUnderItsCollisionRectAndTheHaloFollows()
+		{
+			OpenCity();
+			BuildingSpr center = stage.maps[0].sprites.OfType<BuildingSpr>().Single(s => s.data.BuildRes == 71001);
+			Sprite2D plot = stage.maps[0].sprites.First(s => s.extra == 1003);
+			Sprite2D halo = Field<Sprite2D>(city, "haloSpr");
+
+			Tap(ToScreen(center));
+			Assert.True(WaitFor("Command Center"));
+			Assert.Same(center, Field<Sprite2D>(city, "_selectSpr"));
+			Assert.True(halo.visible && halo.Y == center.Y);
+
+			Tap(ToScreen(plot));
+			Assert.Same(plot, Field<Sprite2D>(city, "_selectSpr"));
+			Assert.Equal((plot.X, plot.Y), (halo.X, halo.Y));
+
+			// On the building's picture but left of its collision rect: nothing is there.
+			Tap(ToScreen(center, -45));
+			Assert.Null(Field<Sprite2D>(city, "_selectSpr"));
+			Assert.False(halo.visible);
+		}
+
+		[Fact]
+		public void DragPansWithAFlingAndTheWheelZooms()
+		{
+			OpenCity();
+			Camera2D camera = stage.camera;
+			float x0 = camera.x, y0 = camera.y;
+			Drag(300, 200, -100, -50);
+			float x1 = camera.x;
+			Assert.True(x1 - x0 >= 100 / camera.scale - 1 && camera.y - y0 >= 50 / camera.scale - 1);
+			Run("frames 3");
+			Assert.True(camera.x > x1);
+
+			float scale = camera.scale;
+			Run("wheel 1");
+			Assert.True(camera.scale > scale);
+		}
+
+		[Fact]
+		public void CollectingADueBuildingFloatsANumberThatRisesAndGoes()
+		{
+			OpenCity();
+			BuildingSpr mine = stage.maps[0].sprites.OfType<BuildingSpr>().First(b => b.data.AddResID == 10001
+				&& b.data.Status == BuildData.BuildStatus.Normal && TimeUtil.getTimeRemaining(b.data.NextCollectTime).TotalMilliseconds <= 0);
+			Func<DrawBatch.Quad> number = () => DrawBatch.batch.flushed.FirstOrDefault(q => q.text != null && q.text.StartsWith("a+"));
+
+			Tap(ToScreen(mine));
+			Assert.True(Until(() => number() != null));
+			float y = number().rect.y;
+			Run("frames 5");
+			Assert.True(number().rect.y < y);
+			Assert.True(Until(() => number() == null && !stage.maps[0].sprites.OfType<NumSpr>().Any(), 60));
+		}
+	}
+
+	public class CoreRuleTests
+	{
+		public CoreRuleTests()
+		{
+			EngineHost.Reset();
+		}
+
+		private static bool After(Core.Timer timer, float seconds)
+		{
+			EngineHost.Frame(seconds);
+			return timer.Logic();
+		}
+
+		[Fact]
+		public void ATimerFiresEachIntervalWhileStartedAndStopForgetsTheTimeRun()
+		{
+			Core.Timer timer = new Core.Timer(100);
+			Assert.False(After(timer, 0.2f));
+			timer.Start();
+			Assert.False(After(timer, 0.06f));
+			Assert.True(After(timer, 0.05f));
+			Assert.False(timer.Logic());
+			Assert.True(After(timer, 0.11f));
+			Assert.False(After(timer, 0.06f));
+			timer.Stop();
+			Assert.False(After(timer, 0.2f));
+			timer.Start();
+			Assert.False(After(timer, 0.06f));
+		}
+
+		[Fact]
+		public void AOneShotTimerFiresOnceUntilReset()
+		{
+			Core.Timer timer = new Core.Timer(100, 1);
+			timer.Start();
+			Assert.True(After(timer, 0.2f));
+			Assert.False(After(timer, 0.2f));
+			timer.Reset();
+			Assert.False(After(timer, 0.05f));
+			Assert.True(After(timer, 0.06f));
+		}
+
+		[Fact]
+		public void APausedTimerGoesOnWithTheTimeAlreadyRun()
+		{
+			Core.Timer timer = new Core.Timer(100);
+			timer.Start();
+			Assert.False(After(timer, 0.06f));
+			timer.Pause();
+			Assert.False(After(timer, 1f));
+			timer.Start();
+			Assert.False(After(timer, 0.03f));
+			Assert.True(After(timer, 0.02f));
+		}
+
+		[Fact]
+		public void SpritesSortByDepthDownTheScreenThenAcross()
+		{
+			List<Sprite2D> sprites = new List<Sprite2D>
+			{
+				new Sprite2D { X = 5, Y = 30 }, new Sprite2D { X = 9, Y = 10 }, new Sprite2D { X = 1, Y = 10 },
+			};
+			sprites.Sort();
+			Assert.Equal(new[] { (1f, 10f), (9f, 10f), (5f, 30f) }, sprites.Select(s => (s.X, s.Y)));
+		}
+	}
+}
