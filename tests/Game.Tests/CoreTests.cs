@@ -21,9 +21,6 @@ namespace GameTests
 
 		protected void OpenCity()
 		{
-			// The server list of a first start can come after "Enter Game" is clicked; a second start has it saved.
-			StartGame();
-			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
 			EnterCity();
 			Click("OK");
 			Assert.True(Until(() => Game.game.popupManager.Count == 0));

@@ -50,18 +50,22 @@ namespace GameTests
 		/// </summary>
 		protected void StartGame()
 		{
-			// Handlers of static events belong to the objects of the last start; the accounts keep theirs.
+			// Handlers of static events that objects of the last start added go; handlers of static methods,
+			// which static constructors add once a process, stay. The accounts keep theirs.
 			Type[] accounts = { typeof(FacebookManager), typeof(TwitterManager), typeof(GameCenterManager) };
 			foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !accounts.Contains(t)))
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (!field.IsInitOnly && typeof(Delegate).IsAssignableFrom(field.FieldType))
+					Delegate handlers = field.IsInitOnly ? null : field.GetValue(null) as Delegate;
+					if (handlers != null)
 					{
-						field.SetValue(null, null);
+						field.SetValue(null, Delegate.Combine(handlers.GetInvocationList().Where(d => d.Method.IsStatic).ToArray()));
 					}
 				}
 			}
+			SystemUI.SystemBtns.systemBtns = new SystemUI.SystemBtns();
+			MyGUI.ChatUI.chatUI = new MyGUI.ChatUI();
 			typeof(SaveData).GetField("_saveData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			typeof(Game).Assembly.GetType("MyGUI.Share.ShareManager").GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			((System.Collections.IList)typeof(MessageBox).GetField("boxes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();

@@ -50,7 +50,8 @@ namespace GameTests
 		public void RectsTouchingAtAnEdgeIntersect()
 		{
 			Rect a = new Rect(0, 0, 10, 10);
-			Assert.True(a.IntersectsWith(new Rect(10, 10, 5, 5)));
+			Rect corner = new Rect(10, 10, 5, 5);
+			Assert.True(a.IntersectsWith(corner) && corner.IntersectsWith(a));
 			Assert.Equal(new Rect(5, 5, 5, 5), a.Intersect(new Rect(5, 5, 20, 20)));
 			Assert.Equal(new Rect(0, 0, 0, 0), a.Intersect(new Rect(20, 20, 5, 5)));
 			Assert.Equal(new Rect(2, 3, 10, 10), a.Offset(2, 3));
@@ -95,7 +96,7 @@ namespace GameTests
 			StartGame();
 			Assert.True(Until(() => Enabled("Login")));
 			MessageBox box = MessageBox.Show("Hi");
-			EngineHost.Frame();
+			Assert.True(Until(() => Shows("OK")));
 			Assert.True(box.IsShowing && !Enabled("OK"));
 			Assert.True(Until(() => box.IsShown && Enabled("OK")));
 			Run("click OK");

@@ -21,7 +21,7 @@ namespace GameTests
 		public void ServerListAndNoticeComeFromTheShareServer()
 		{
 			StartGame();
-			Assert.True(WaitFor("Welcome to the stand-in server of Waruniverse!\n\nDaily prize"));
+			Assert.True(WaitFor("Welcome to the stand-in server!\n\nDaily prize"));
 			Assert.True(Until(() => PlayerPrefs.GetString("serverList") == "Stand-in Server,http://127.0.0.1:" + port));
 		}
 

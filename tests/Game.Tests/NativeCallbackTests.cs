@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Linq;
 using Data;
 using UnityEngine;
@@ -13,6 +15,25 @@ namespace GameTests
 	{
 		[Fact]
 		public void NativeManagerRelaysThePlayPhoneCallbacks()
+		{
+			// Only this test's handlers listen (a store of an earlier test would answer too).
+			FieldInfo[] events = typeof(NativeManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToArray();
+			object[] saved = events.Select(f => f.GetValue(null)).ToArray();
+			Array.ForEach(events, f => f.SetValue(null, null));
+			try
+			{
+				RelayThePlayPhoneCallbacks();
+			}
+			finally
+			{
+				for (int i = 0; i < events.Length; i++)
+				{
+					events[i].SetValue(null, saved[i]);
+				}
+			}
+		}
+
+		private void RelayThePlayPhoneCallbacks()
 		{
 			List<string> log = new List<string>();
 			NativeManager.onDirectSessionStatusChanged += s => log.Add("status " + s);

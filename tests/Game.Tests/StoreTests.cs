@@ -21,15 +21,6 @@ namespace GameTests
 		{
 			EnterCity();
 			Click("OK");
-			// StartGame drops static handlers, but StoreUI subscribes to checkout once a process, in its
-			// static constructor: subscribe again as a fresh process would.
-			foreach (string result in new[] { "Success", "Fail" })
-			{
-				EventInfo checkout = typeof(NativeManager).GetEvent("onCheckoutVShopPack" + result);
-				MethodInfo handler = typeof(StoreUI).GetMethod("NativeManager_onCheckoutVShopPack" + result, BindingFlags.Static | BindingFlags.NonPublic);
-				checkout.RemoveEventHandler(null, Delegate.CreateDelegate(checkout.EventHandlerType, handler));
-				checkout.AddEventHandler(null, Delegate.CreateDelegate(checkout.EventHandlerType, handler));
-			}
 		}
 
 		private void Open(WindowUI window)

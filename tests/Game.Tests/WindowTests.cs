@@ -142,7 +142,7 @@ namespace GameTests
 			Assert.False(Shows("Agree") || Shows("Refuse"));
 
 			Game.game.popupManager.AddPopup(new MailContentUI(new MailData(mails[1]), null));
-			Assert.True(WaitFor("Welcome to Waruniverse, commander!"));
+			Assert.True(WaitFor("Welcome aboard, commander!"));
 			Assert.True(Shows("Close") && !Shows("Reply") && !Shows("Agree"));
 		}
 	}

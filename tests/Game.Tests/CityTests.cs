@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Core;
+using Data;
+using Data.Classes;
+using MyGUI;
+using Scene.City;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests
+{
+	public class CityTests : CityTest
+	{
+		private List<Sprite2D> Sprites { get { return stage.maps[0].sprites; } }
+
+		// Centres the camera on the sprite, then taps it.
+		private void TapOn(Sprite2D s)
+		{
+			stage.camera.SetPosCenter(s.X, s.Y);
+			Run("frames 1");
+			Tap(ToScreen(s));
+		}
+
+		private void MenuItem(string item)
+		{
+			Assert.True(Until(() => Game.game.popupManager.Count == 0));
+			Run("tap 460 300"); // the system menu's button
+			Click(item);
+		}
+
+		// A tap within the same frames, so no reply can come between two of them.
+		private static void QuickTap(Vector3 p)
+		{
+			EngineHost.SetMouse(p.x, p.y, true);
+			EngineHost.Frame();
+			EngineHost.SetMouse(p.x, p.y, false);
+			EngineHost.Frame();
+		}
+
+		[Fact]
+		public void EnteringShowsTheBarsAndTheDailyPrizeOnlyOnce()
+		{
+			EnterCity();
+			Assert.True(WaitFor("Daily prize: you receive 500 gold!"));
+			Assert.True(Shows("Money 5500") && Shows("Rep 1200") && Shows("a 500") && Shows("b 300"));
+			Assert.Contains(EngineHost.Drawn, c => c.text == "Back");
+			Assert.True(WaitFor("Share"));
+			Click("OK");
+
+			Click("Back");
+			Click("Alpha Base");
+			Assert.True(Until(() => Game.game.scene is CityScene));
+			Assert.False(Until(() => Shows("Daily prize"), 60));
+			Assert.Equal(0, Game.game.popupManager.Count);
+		}
+
+		[Fact]
+		public void CollectingGrowsTheBarAndASecondTapWaitsForTheFirstReply()
+		{
+			OpenCity();
+			Queue<int> queue = Field<Queue<int>>(city, "collectResSendQueue");
+			QuickTap(ToScreen(Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 2)));
+			QuickTap(ToScreen(Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 7)));
+			Assert.Equal(new[] { 7 }, queue);
+			Assert.True(WaitFor("a 600"));
+			Assert.True(WaitFor("b 330"));
+			Assert.Empty(queue);
+		}
+
+		[Fact]
+		public void SidebarsOfABuildingAPlotAndARuinChangeTheCity()
+		{
+			OpenCity();
+			TapOn(Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 6));
+			Assert.True(WaitFor("Barracks"));
+			Assert.True(Shows("Status: Normal"));
+			Click("Upgrade");
+			Assert.True(Until(() => GameData.gameData.userData.Citys[1].Builds[6].Status == BuildData.BuildStatus.Uping));
+			Assert.True(Until(() => !Shows("Upgrade")));
+
+			int builds = GameData.gameData.userData.Citys[1].Builds.Count;
+			Sprite2D plot = Sprites.First(s => s.extra > 0 && s.visible && !(s is BuildingSpr) && !(s is LockSpr));
+			TapOn(plot);
+			Click("Ore Mine");
+			Assert.True(Until(() => GameData.gameData.userData.Citys[1].Builds.Count == builds + 1));
+			Assert.True(Until(() => Sprites.OfType<BuildingSpr>().Any(b => b.X == plot.X && b.Y == plot.Y)));
+
+			LockSpr ruin = Sprites.OfType<LockSpr>().First();
+			TapOn(ruin);
+			Click("Clear");
+			Assert.True(Until(() => !Sprites.OfType<LockSpr>().Any(s => s.data.ID == ruin.data.ID)));
+		}
+
+		[Fact]
+		public void TheHotSalePopsOnceTenSecondsAfterEntry()
+		{
+			typeof(CityScene).GetField("hotSalePopEnd", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			OpenCity();
+			Assert.False(Until(() => Shows("Hot Sale: Point Pack"), 240));
+			Assert.True(Until(() => Shows("Hot Sale: Point Pack"), 120));
+			Click("Close");
+			Click("Back");
+			Click("Alpha Base");
+			Assert.True(Until(() => Game.game.scene is CityScene));
+			Assert.False(Until(() => Shows("Hot Sale"), 400));
+		}
+
+		[Fact]
+		public void BackGoesToSpaceFromTheMainCityAndToThePlanetFromAnother()
+		{
+			OpenCity();
+			Click("Back");
+			Assert.True(Until(() => Game.game.scene is Scene.Space.SpaceScene));
+			Click("Beta Outpost");
+			Assert.True(Until(() => Game.game.scene is CityScene && GameData.gameData.userData.curCityID == 2));
+			Click("Back");
+			Assert.True(Until(() => Game.game.scene is Scene.Planet.PlanetScene));
+			Click("Beta Outpost");
+			Assert.True(Until(() => Game.game.scene is CityScene && GameData.gameData.userData.curCityID == 2));
+		}
+
+		[Fact]
+		public void TheSystemMenuSlidesOpenAndEachItemOpensItsWindow()
+		{
+			OpenCity();
+			bool dashboard = false;
+			NativeManager.onDashboardShown += () => dashboard = true;
+			MenuItem("Option");
+			Assert.True(Until(() => Game.game.popupManager.popupWindows.LastOrDefault() is OptionUI));
+			Game.game.popupManager.popupWindows.Last().Close();
+			MenuItem("Items");
+			Assert.True(Until(() => Game.game.popupManager.popupWindows.LastOrDefault() is ItemUI));
+			Game.game.popupManager.popupWindows.Last().Close();
+			MenuItem("Compose");
+			Assert.True(Until(() => Game.game.popupManager.popupWindows.LastOrDefault() is ComposeUI));
+			Game.game.popupManager.popupWindows.Last().Close();
+			MenuItem("Rank");
+			Assert.True(Until(() => dashboard));
+		}
+
+		[Fact]
+		public void ANewRoleGetsTheGuideOfItsTaskAndOKSubmitsIt()
+		{
+			System.Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", "10002");
+			StartGame();
+			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
+			foreach (string b in new[] { "Login", "Enter Game", "Stand-in Server", "OK" })
+			{
+				Click(b);
+			}
+			Assert.True(Until(() => { Run("tap 240 160"); return EngineHost.Drawn.Any(c => c.text == "Next >" && c.enabled); }, 50));
+			Click("Next >");
+			foreach (string name in new[] { "Newbie", "Nest" })
+			{
+				Assert.True(Until(() => EngineHost.Drawn.Count(c => c.kind == "textfield" && c.enabled && c.rect.xMax == 450) == 2));
+				Rect r = EngineHost.Drawn.Where(c => c.kind == "textfield").ElementAt(name == "Nest" ? 1 : 0).rect;
+				Run("tap " + (int)r.center.x + " " + (int)r.center.y);
+				Run("type " + name);
+			}
+			Click("Complete >");
+			Assert.True(Until(() => Game.game.scene is CityScene && GameData.gameData.Logined));
+			int task = GameData.gameData.userData.CurNewerTask;
+			Assert.True(WaitFor(GameData.gameData.envData.NewerTasks[task].Guide));
+			Click("OK");
+			Assert.True(WaitFor(GameData.gameData.envData.NewerTasks[task + 1].Guide));
+			Assert.Equal(task + 1, GameData.gameData.userData.CurNewerTask);
+		}
+	}
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Xml.Linq;
+using Data;
+using Data.Classes;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests
+{
+	public class DataTests : GameTest
+	{
+		[Fact]
+		public void EnteringTheGameFillsTheRoleAndTheConfiguration()
+		{
+			Enter();
+			Assert.True(WaitFor("Rep 1200"));
+			UserData user = GameData.gameData.userData;
+			Assert.Equal(("Commander", 1, 2, 300), (user.RoleName, user.curCityID, user.Citys.Count, user.Res[10002].Count));
+			Assert.Equal(BuildData.BuildStatus.Building, user.Citys[1].Builds[4].Status);
+			Assert.Equal(EquipData.EquipType.Skill, user.Equips[4].equipType);
+			EnvData env = GameData.gameData.envData;
+			Assert.Equal((1.5f, 10), (env.Params.AddPointRate, env.Params.DailySharePoint));
+			Assert.Equal((2, 100), (env.EquipRes[20001].Rel.Items.Count, env.EquipRes[20001].Rel.Money));
+			Assert.Null(env.EquipRes[30001].Rel);
+			Assert.Equal("Tap the Ore Mine to collect its ore.", env.NewerTasks[91003].Guide);
+		}
+
+		[Fact]
+		public void ARoleThatDoesNotExistYetIsAskedFor()
+		{
+			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", "10002");
+			StartGame();
+			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
+			Click("Login");
+			Click("Enter Game");
+			Click("Stand-in Server");
+			GameEventArgs need = null;
+			bool other = false;
+			GameData.gameData.OnNeedCreateUserRole += e => need = e;
+			GameData.gameData.OnEnterGameSucc += e => other = true;
+			GameData.gameData.OnEnterGameFail += e => other = true;
+			Click("OK");
+			Assert.True(Until(() => need != null));
+			Assert.False(other || GameData.gameData.Logined);
+			Assert.Equal("PP10002", AccountData.username);
+		}
+
+		[Fact]
+		public void RepliesCarryTheirRequestsSerialAndALockHoldsUntilItsReply()
+		{
+			Enter();
+			Assert.True(WaitFor("Daily prize"));
+			Dictionary<string, GameCmd> replies = new Dictionary<string, GameCmd>();
+			GameData.gameData.OnSendCmdReturn += e => replies[e.serialNo] = e.cmd;
+			Signal("STOP");
+			string heart = GameData.gameData.SendCmd(GameCmd.My_Heart);
+			Assert.False(GameData.gameData.cmdLock);
+			string hero = GameData.gameData.SendCmd(GameCmd.View_HeroInfo, true, 1);
+			Until(() => false, 20);
+			Assert.True(GameData.gameData.cmdLock);
+			Signal("CONT");
+			Assert.True(Until(() => replies.ContainsKey(hero) && replies.ContainsKey(heart)));
+			Assert.Equal((GameCmd.My_Heart, GameCmd.View_HeroInfo), (replies[heart], replies[hero]));
+			Assert.False(GameData.gameData.cmdLock);
+		}
+
+		[Fact]
+		public void ACommandErrorShowsTheServerMessageReadable()
+		{
+			Enter();
+			Click("OK");
+			// The Gas Plant (building 3) is not due for an hour.
+			GameData.gameData.SendCmd(GameCmd.My_CityCollectRes, false, 1, 3);
+			Assert.True(WaitFor("Nothing to collect yet.\nCome back later."));
+		}
+
+		[Fact]
+		public void ADroppedConnectionStopsTheBattlesAndCancelGoesBackToLogin()
+		{
+			Enter();
+			Click("OK");
+			Signal("KILL");
+			// Time for the battle check, which now fails in transport.
+			EngineHost.Frame(11f);
+			Assert.True(WaitFor("You have been disconnected from the server. Reconnecting..."));
+			FieldInfo timer = typeof(Scene.War.BattleProcessor).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic);
+			Assert.False(((Core.Timer)timer.GetValue(Game.game.battleProcessor)).started);
+			Click("Cancel");
+			Assert.True(Until(() => Game.game.scene is Scene.Login.LoginScene && !Shows("Reconnecting")));
+		}
+
+		[Fact]
+		public void TimeUtilCountsFromTheServersClock()
+		{
+			StartGame();
+			// A game server whose clock says 2000-01-01 00:00:00.
+			TcpListener fake = new TcpListener(IPAddress.Loopback, 0);
+			fake.Start();
+			fake.AcceptSocketAsync().ContinueWith(t =>
+			{
+				using Socket s = t.Result;
+				s.Receive(new byte[4096]);
+				s.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\n\r\n<Result code=\"0\" message=\"\" time=\"2000-01-01 00:00:00\"/>"));
+			});
+			GameData.gameData.gameServer = "http://127.0.0.1:" + ((IPEndPoint)fake.LocalEndpoint).Port;
+			GameData.gameData.SendCmd(GameCmd.My_Heart);
+			Assert.True(Until(() => GameData.gameData.ServerTime.Year == 2000));
+			fake.Stop();
+			Assert.InRange(TimeUtil.getTimeRemaining(new DateTime(2000, 1, 1, 0, 1, 0)).TotalSeconds, 55, 60);
+		}
+
+		// EnterCity once the server list is saved: SelectServerUI reads it when it opens.
+		private void Enter()
+		{
+			StartGame();
+			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
+			EnterCity();
+		}
+
+		// Sends a signal (STOP, CONT, KILL) to this test's game server stand-in.
+		private void Signal(string signal)
+		{
+			Process server = (Process)typeof(GameTest).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
+			Process.Start("kill", "-" + signal + " " + server.Id).WaitForExit();
+		}
+	}
+
+	public class DataRuleTests
+	{
+		[Fact]
+		public void ARefreshKeepsTheShownCityWhileItIsTheRoles()
+		{
+			Func<string, XElement> user = citys => XElement.Parse("<User><MainCityID>1</MainCityID><Citys>" + citys + "</Citys></User>");
+			UserData data = new UserData(user("<row><CityID>1</CityID></row><row><CityID>2</CityID></row>"));
+			Assert.Equal(1, data.curCityID);
+			data.curCityID = 2;
+			data.Load(user("<row><CityID>1</CityID></row><row><CityID>2</CityID></row>"));
+			Assert.Equal(2, data.curCityID);
+			data.Load(user("<row><CityID>1</CityID></row>"));
+			Assert.Equal(1, data.curCityID);
+		}
+
+		[Fact]
+		public void PackListsSortByQualityThenResourceAndItemsById()
+		{
+			List<object> equips = new[] { "1,30001", "2,20002", "1,20001", "3,20005" }
+				.Select(q => (object)new EquipData(XElement.Parse("<row><Quality>" + q.Split(',')[0] + "</Quality><ResID>" + q.Split(',')[1] + "</ResID></row>"))).ToList();
+			equips.Sort();
+			Assert.Equal(new[] { 20005, 20002, 20001, 30001 }, equips.Select(e => ((EquipData)e).ResID));
+			List<IDCountData> items = new[] { 50003, 50001, 50002 }.Select(id => new IDCountData(XElement.Parse("<row><ID>" + id + "</ID></row>"))).ToList();
+			items.Sort();
+			Assert.Equal(new[] { 50001, 50002, 50003 }, items.Select(i => i.ID));
+		}
+	}
+}
