@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -19,7 +18,7 @@ namespace GameTests
 		[Fact]
 		public void EnteringTheGameFillsTheRoleAndTheConfiguration()
 		{
-			Enter();
+			EnterCity();
 			Assert.True(WaitFor("Rep 1200"));
 			UserData user = GameData.gameData.userData;
 			Assert.Equal(("Commander", 1, 2, 300), (user.RoleName, user.curCityID, user.Citys.Count, user.Res[10002].Count));
@@ -55,7 +54,7 @@ namespace GameTests
 		[Fact]
 		public void RepliesCarryTheirRequestsSerialAndALockHoldsUntilItsReply()
 		{
-			Enter();
+			EnterCity();
 			Assert.True(WaitFor("Daily prize"));
 			Dictionary<string, GameCmd> replies = new Dictionary<string, GameCmd>();
 			GameData.gameData.OnSendCmdReturn += e => replies[e.serialNo] = e.cmd;
@@ -74,7 +73,7 @@ namespace GameTests
 		[Fact]
 		public void ACommandErrorShowsTheServerMessageReadable()
 		{
-			Enter();
+			EnterCity();
 			Click("OK");
 			// The Gas Plant (building 3) is not due for an hour.
 			GameData.gameData.SendCmd(GameCmd.My_CityCollectRes, false, 1, 3);
@@ -84,7 +83,7 @@ namespace GameTests
 		[Fact]
 		public void ADroppedConnectionStopsTheBattlesAndCancelGoesBackToLogin()
 		{
-			Enter();
+			EnterCity();
 			Click("OK");
 			Signal("KILL");
 			// Time for the battle check, which now fails in transport.
@@ -114,21 +113,6 @@ namespace GameTests
 			Assert.True(Until(() => GameData.gameData.ServerTime.Year == 2000));
 			fake.Stop();
 			Assert.InRange(TimeUtil.getTimeRemaining(new DateTime(2000, 1, 1, 0, 1, 0)).TotalSeconds, 55, 60);
-		}
-
-		// EnterCity once the server list is saved: SelectServerUI reads it when it opens.
-		private void Enter()
-		{
-			StartGame();
-			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
-			EnterCity();
-		}
-
-		// Sends a signal (STOP, CONT, KILL) to this test's game server stand-in.
-		private void Signal(string signal)
-		{
-			Process server = (Process)typeof(GameTest).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
-			Process.Start("kill", "-" + signal + " " + server.Id).WaitForExit();
 		}
 	}
 

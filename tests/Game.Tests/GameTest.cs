@@ -129,6 +129,14 @@ namespace GameTests
 			Assert.True(Until(() => Game.game.scene is Scene.City.CityScene && Data.GameData.gameData.Logined));
 		}
 
+		/// <summary>
+		/// Sends a signal (STOP, CONT, KILL) to this test's game server stand-in.
+		/// </summary>
+		protected void Signal(string signal)
+		{
+			Process.Start("kill", "-" + signal + " " + server.Id).WaitForExit();
+		}
+
 		protected string Get(string path)
 		{
 			using (WebClient client = new WebClient())

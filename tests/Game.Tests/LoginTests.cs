@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using Scene.City;
 using UnityEngine;
 using Xunit;
@@ -103,8 +101,7 @@ namespace GameTests
 			Click("Stand-in Server");
 			string message = null;
 			Data.GameData.gameData.OnEnterGameFail += e => message = e.message;
-			Server.Kill();
-			Server.WaitForExit();
+			Signal("KILL");
 			Click("OK");
 			Assert.True(Until(() => message != null && Shows(message)));
 			Click("OK");
@@ -139,17 +136,6 @@ namespace GameTests
 		private DrawnControl Control(string text)
 		{
 			return EngineHost.Drawn.LastOrDefault(c => c.text == text);
-		}
-
-		private Process Server
-		{
-			get { return (Process)typeof(GameTest).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this); }
-		}
-
-		// Pauses (STOP) or resumes (CONT) the game server stand-in, so a reply waits.
-		private void Signal(string signal)
-		{
-			Process.Start("kill", "-" + signal + " " + Server.Id).WaitForExit();
 		}
 	}
 }
