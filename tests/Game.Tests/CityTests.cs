@@ -166,6 +166,19 @@ namespace GameTests
 			Click("OK");
 			Assert.True(WaitFor(GameData.gameData.envData.NewerTasks[task + 1].Guide));
 			Assert.Equal(task + 1, GameData.gameData.userData.CurNewerTask);
+
+			// The step that asks for a collect: the camera stays pinned and unzoomed, the guided tap collects.
+			Click("OK");
+			Assert.True(Until(() => GameData.gameData.userData.CurNewerTask == task + 2));
+			city = (CityScene)Game.game.scene;
+			stage = Field<Stage>(city, "stage");
+			float scale = stage.camera.scale;
+			Run("wheel 1");
+			Drag(100, 150, 80, 40);
+			Assert.Equal((scale, 610f, 125f), (stage.camera.scale, stage.camera.x, stage.camera.y));
+			int ore = GameData.gameData.userData.Res[10001].Count;
+			Tap(ToScreen(Sprites.OfType<BuildingSpr>().First(b => b.data.AddResID == 10001)));
+			Assert.True(Until(() => GameData.gameData.userData.Res[10001].Count > ore));
 		}
 	}
 }

@@ -6,8 +6,8 @@ namespace MyGUI
 {
     /// <summary>
     /// The tutorial: while the role has a newer task (CurNewerTask > 0) its guide text shows in a
-    /// dialog whose button submits the task (My_NewerTaskSubmit), and the rest of the UI takes no
-    /// input. Not before the game is entered.
+    /// dialog whose button submits the task (My_NewerTaskSubmit); the rest of the GUI takes no input
+    /// meanwhile, the map does. Not before the game is entered.
     /// </summary>
     public static class TutorialManager
     {
@@ -23,11 +23,17 @@ namespace MyGUI
         }
 
         /// <summary>
-        /// True when the scene may take input.
+        /// True when the scene may take input: during the tutorial everywhere but on the guide, so
+        /// the player can do what it asks (the city itself keeps its camera still meanwhile).
         /// </summary>
         public static bool Logic()
         {
-            return !Running;
+            return !Running || !GuideRect.Contains(Touch.position);
+        }
+
+        private static Rect GuideRect
+        {
+            get { return new Rect(20, Game.screenHeight - 150, Game.screenWidth - 40, 100); }
         }
 
         /// <summary>
@@ -48,7 +54,7 @@ namespace MyGUI
             NewerTaskResData res;
             string guide = GameData.gameData.envData.NewerTasks.TryGetValue(task, out res) ? res.Guide : string.Empty;
 
-            Rect rect = new Rect(20, Game.screenHeight - 150, Game.screenWidth - 40, 100);
+            Rect rect = GuideRect;
             GUI2X.BeginGroup(rect, GUIStyles.frameStyle);
             GUI2X.Label(new Rect(8, 6, rect.width - 16, 60), guide, GUIStyles.textFieldWhite);
             GUI.enabled = serialNo == null;
