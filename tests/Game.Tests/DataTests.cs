@@ -21,7 +21,7 @@ namespace GameTests
 			EnterCity();
 			Assert.True(WaitFor("Rep 1200"));
 			UserData user = GameData.gameData.userData;
-			Assert.Equal(("Commander", 1, 2, 300), (user.RoleName, user.curCityID, user.Citys.Count, user.Res[10002].Count));
+			Assert.Equal((1, 1, 2, 300), (user.RoleID, user.curCityID, user.Citys.Count, user.Res[10002].Count));
 			Assert.Equal(BuildData.BuildStatus.Building, user.Citys[1].Builds[4].Status);
 			Assert.Equal(EquipData.EquipType.Skill, user.Equips[4].equipType);
 			EnvData env = GameData.gameData.envData;

@@ -91,7 +91,7 @@ namespace GameTests
 			Run("type 12345");
 			Assert.True(Shows("Commander1") && !Shows("Commander12"));
 			Click("Complete >");
-			Assert.True(Until(() => Game.game.scene is CityScene && Data.GameData.gameData.userData.RoleName == "Commander1"));
+			Assert.True(Until(() => Game.game.scene is CityScene && Data.GameData.gameData.Logined));
 		}
 
 		[Fact]

@@ -10,7 +10,6 @@ namespace Data.Classes
     public class UserData
     {
         public int RoleID;
-        public string RoleName;
         public int Race;
         public int MainCityID;
         /// <summary>
@@ -53,7 +52,6 @@ namespace Data.Classes
         public void Load(XElement node)
         {
             RoleID = node.ElementOrDefault("RoleID").Int32Value();
-            RoleName = node.ElementOrDefault("RoleName").StringValue();
             Race = node.ElementOrDefault("Race").Int32Value();
             MainCityID = node.ElementOrDefault("MainCityID").Int32Value();
             CurNewerTask = node.ElementOrDefault("CurNewerTask").Int32Value();
