@@ -52,12 +52,6 @@ namespace UnityEngine
 			WWW.SetHosts(map);
 		}
 
-		// Drops PlayerPrefs' in-memory values so the next use reloads them from the file (a restart).
-		public static void DropPlayerPrefs()
-		{
-			PlayerPrefs.DropCache();
-		}
-
 		public static void Reset()
 		{
 			GameObject.all.Clear();

@@ -19,7 +19,6 @@ namespace UnityEngine
 	{
 		public string text = string.Empty;
 		public Texture image;
-		public string tooltip = string.Empty;
 
 		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
@@ -111,20 +110,6 @@ namespace UnityEngine
 			}
 			return h + padding.vertical;
 		}
-
-		public Vector2 CalcSize(GUIContent content)
-		{
-			string text = content == null ? string.Empty : content.text ?? string.Empty;
-			string[] lines = text.Split('\n');
-			float w = lines.Max(l => l.Length) * CharWidth;
-			float h = lines.Length * lineHeight;
-			if (content != null && content.image != null)
-			{
-				w += content.image.width;
-				h = Math.Max(h, content.image.height);
-			}
-			return new Vector2(fixedWidth > 0 ? fixedWidth : w + padding.horizontal, fixedHeight > 0 ? fixedHeight : h + padding.vertical);
-		}
 	}
 
 	public class GUISkin : Object
@@ -134,8 +119,6 @@ namespace UnityEngine
 		public GUIStyle label = new GUIStyle { name = "label", wordWrap = true, padding = new RectOffset(3, 3, 3, 3) };
 		public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter, padding = new RectOffset(6, 6, 3, 3), margin = new RectOffset(4, 4, 4, 4) };
 		public GUIStyle toggle = new GUIStyle { name = "toggle", padding = new RectOffset(15, 0, 3, 0) };
-		public GUIStyle textField = new GUIStyle { name = "textfield", clipping = TextClipping.Clip, padding = new RectOffset(3, 3, 3, 3) };
-		public GUIStyle textArea = new GUIStyle { name = "textarea", wordWrap = true, padding = new RectOffset(3, 3, 3, 3) };
 	}
 
 	public static class GUI
@@ -369,13 +352,6 @@ namespace UnityEngine
 			Vector3 p = GUI.matrix.inverse.MultiplyPoint3x4(new Vector3(screenPoint.x, screenPoint.y, 0f));
 			Vector2 o = GUI.Offset;
 			return new Vector2(p.x - o.x, p.y - o.y);
-		}
-
-		public static Vector2 GUIToScreenPoint(Vector2 guiPoint)
-		{
-			Vector2 o = GUI.Offset;
-			Vector3 p = GUI.matrix.MultiplyPoint3x4(new Vector3(guiPoint.x + o.x, guiPoint.y + o.y, 0f));
-			return new Vector2(p.x, p.y);
 		}
 	}
 }

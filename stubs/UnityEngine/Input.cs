@@ -20,8 +20,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return mouse; } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && down; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !lastDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && lastDown; }
 
 		public static float GetAxis(string axisName)
 		{

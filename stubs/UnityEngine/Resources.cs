@@ -130,11 +130,8 @@ namespace UnityEngine
 			return null;
 		}
 
+		// Drops the cache; what the game still holds stays alive with it.
 		public static void UnloadUnusedAssets()
-		{
-		}
-
-		internal static void ClearCache()
 		{
 			lock (cache)
 			{
