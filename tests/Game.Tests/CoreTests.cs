@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Core;
+using Data;
 using Data.Classes;
 using Scene.City;
 using UnityEngine;
@@ -67,6 +68,35 @@ namespace GameTests
 			}
 			Assert.Equal(data.RuinList.Where(r => r.Count == 1).Select(r => r.ID).OrderBy(id => id),
 				sprites.OfType<LockSpr>().Select(s => s.data.ID).Distinct().OrderBy(id => id));
+		}
+
+		[Fact]
+		public void MarksFollowUpgradesJobsAndDueResourcesAndLevelsShowWhenAsked()
+		{
+			OpenCity();
+			UserData user = GameData.gameData.userData;
+			List<BuildData> built = Field<CityData>(city, "cityData").Builds.Values
+				.Where(b => b.Status != BuildData.BuildStatus.Building && b.Status != BuildData.BuildStatus.BuildWait).ToList();
+			Func<Func<BuildData, bool>, IEnumerable<int>> ids = rule => built.Where(rule).Select(b => b.ID).OrderBy(id => id);
+			Func<string, IEnumerable<int>> marks = name => Field<Dictionary<int, Sprite2D>>(city, name).Keys.OrderBy(id => id);
+			Func<BuildData, bool> due = b => TimeUtil.getTimeRemaining(b.NextCollectTime).TotalMilliseconds <= 0;
+			Assert.NotEmpty(marks("upingSprDic"));
+			Assert.Equal(ids(b => b.Status == BuildData.BuildStatus.Uping || b.Status == BuildData.BuildStatus.UpWait), marks("upingSprDic"));
+			Assert.Equal(ids(b => user.SoldierJobs.Values.Any(j => j.BuildID == b.ID)), marks("soldierSprDic"));
+			Assert.Equal(ids(b => user.TechJobs.Values.Any(j => j.BuildID == b.ID)), marks("techSprDic"));
+			Assert.Equal(ids(b => b.AddResID == 10001 && due(b)), marks("resSprDic10001"));
+			Assert.Equal(ids(b => b.AddResID == 10002 && due(b)), marks("resSprDic10002"));
+
+			Assert.DoesNotContain(EngineHost.Drawn, c => c.kind == "label" && c.text == "3");
+			SaveData.saveData.ShowBuildingLv = true;
+			Run("frames 1");
+			List<Vector3> shown = stage.maps[0].spritesInCamera.OfType<BuildingSpr>().Select(b => ToScreen(b)).Where(p => new Rect(0, 0, Screen.width, Screen.height).Contains(p)).ToList();
+			Assert.NotEmpty(shown);
+			foreach (BuildingSpr b in stage.maps[0].spritesInCamera.OfType<BuildingSpr>().Where(b => shown.Contains(ToScreen(b))))
+			{
+				Vector3 at = ToScreen(b);
+				Assert.Contains(EngineHost.Drawn, c => c.kind == "label" && c.text == b.data.Level.ToString() && c.rect.Contains(at));
+			}
 		}
 
 		[Fact]
