@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Core;
 using Data;
 using Data.Classes;
@@ -96,7 +95,6 @@ namespace GameTests
 		[Fact]
 		public void TheHotSalePopsOnceTenSecondsAfterEntry()
 		{
-			typeof(CityScene).GetField("hotSalePopEnd", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			OpenCity();
 			Assert.False(Until(() => Shows("Hot Sale: Point Pack"), 240));
 			Assert.True(Until(() => Shows("Hot Sale: Point Pack"), 120));
@@ -143,24 +141,7 @@ namespace GameTests
 		[Fact]
 		public void ANewRoleGetsTheGuideOfItsTaskAndOKSubmitsIt()
 		{
-			System.Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", "10002");
-			StartGame();
-			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
-			foreach (string b in new[] { "Login", "Enter Game", "Stand-in Server", "OK" })
-			{
-				Click(b);
-			}
-			Assert.True(Until(() => { Run("tap 240 160"); return EngineHost.Drawn.Any(c => c.text == "Next >" && c.enabled); }, 50));
-			Click("Next >");
-			foreach (string name in new[] { "Newbie", "Nest" })
-			{
-				Assert.True(Until(() => EngineHost.Drawn.Count(c => c.kind == "textfield" && c.enabled && c.rect.xMax == 450) == 2));
-				Rect r = EngineHost.Drawn.Where(c => c.kind == "textfield").ElementAt(name == "Nest" ? 1 : 0).rect;
-				Run("tap " + (int)r.center.x + " " + (int)r.center.y);
-				Run("type " + name);
-			}
-			Click("Complete >");
-			Assert.True(Until(() => Game.game.scene is CityScene && GameData.gameData.Logined));
+			EnterCity("10002", true);
 			int task = GameData.gameData.userData.CurNewerTask;
 			Assert.True(WaitFor(GameData.gameData.envData.NewerTasks[task].Guide));
 			Click("OK");

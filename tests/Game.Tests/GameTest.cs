@@ -66,6 +66,7 @@ namespace GameTests
 			}
 			SystemUI.SystemBtns.systemBtns = new SystemUI.SystemBtns();
 			MyGUI.ChatUI.chatUI = new MyGUI.ChatUI();
+			typeof(Scene.City.CityScene).GetField("preRoleID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 			typeof(SaveData).GetField("_saveData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			typeof(Game).Assembly.GetType("MyGUI.Share.ShareManager").GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			((System.Collections.IList)typeof(MessageBox).GetField("boxes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
@@ -115,17 +116,35 @@ namespace GameTests
 		}
 
 		/// <summary>
-		/// Signs in through the dashboard, picks the server and waits for the city.
+		/// Signs in through the dashboard (a user the device remembers goes to the server list by
+		/// himself), picks the server, creates a role when asked to and waits for the city.
 		/// </summary>
-		protected void EnterCity(string userId = null)
+		protected void EnterCity(string userId = null, bool newRole = false)
 		{
 			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", userId);
 			StartGame();
 			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
-			Click("Login");
-			Click("Enter Game");
+			if (!File.Exists(Path.Combine(dataPath, "playphone_user.txt")))
+			{
+				Click("Login");
+				Click("Enter Game");
+			}
 			Click("Stand-in Server");
 			Click("OK");
+			if (newRole)
+			{
+				// The race figures take taps once they have slid in, the name fields too.
+				Assert.True(Until(() => { Run("tap 240 160"); return EngineHost.Drawn.Any(c => c.text == "Next >" && c.enabled); }, 50));
+				Click("Next >");
+				foreach (int i in new[] { 0, 1 })
+				{
+					Assert.True(Until(() => EngineHost.Drawn.Count(c => c.kind == "textfield" && c.enabled && c.rect.xMax == 450) == 2));
+					Rect r = EngineHost.Drawn.Where(c => c.kind == "textfield").ElementAt(i).rect;
+					Run("tap " + (int)r.center.x + " " + (int)r.center.y);
+					Run("type " + (i == 0 ? "Newbie" : "Nest"));
+				}
+				Click("Complete >");
+			}
 			Assert.True(Until(() => Game.game.scene is Scene.City.CityScene && Data.GameData.gameData.Logined));
 		}
 

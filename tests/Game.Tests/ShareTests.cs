@@ -21,7 +21,7 @@ namespace GameTests
 		// In the city of PP10001 with the daily prize's message closed.
 		private void EnterCityQuiet()
 		{
-			SignIn("10001");
+			EnterCity("10001");
 			Click("OK");
 			Assert.True(Until(() => Game.game.popupManager.Count == 0));
 		}
@@ -49,43 +49,6 @@ namespace GameTests
 			Run("tap " + (int)r.center.x + " " + (int)r.center.y);
 			Run("type " + new string('\b', 140) + text);
 			Click("Share");
-		}
-
-		// Types into the n-th text field once it has slid in and takes input.
-		private void TypeInto(int n, string text)
-		{
-			Assert.True(Until(() => EngineHost.Drawn.Count(c => c.kind == "textfield" && c.enabled && c.rect.xMax == 450) == 2));
-			Rect r = EngineHost.Drawn.Where(c => c.kind == "textfield").ElementAt(n - 1).rect;
-			Run("tap " + (int)r.center.x + " " + (int)r.center.y);
-			Run("type " + text);
-		}
-
-		private string UserFile { get { return Path.Combine(dataPath, "playphone_user.txt"); } }
-
-		// Signs in as a user would once the server list is in; the device remembers its last user.
-		private void SignIn(string userId, bool newRole = false)
-		{
-			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", userId);
-			StartGame();
-			Assert.True(Until(() => PlayerPrefs.GetString("serverList") != string.Empty));
-			// A user the device remembers goes to the server list by himself.
-			if (!File.Exists(UserFile))
-			{
-				Click("Login");
-				Click("Enter Game");
-			}
-			Click("Stand-in Server");
-			Click("OK");
-			if (newRole)
-			{
-				// The race figures take taps once they have slid in.
-				Assert.True(Until(() => { Run("tap 240 160"); return EngineHost.Drawn.Any(c => c.text == "Next >" && c.enabled); }, 50));
-				Click("Next >");
-				TypeInto(1, "Newbie");
-				TypeInto(2, "Nest");
-				Click("Complete >");
-			}
-			Assert.True(Until(() => Game.game.scene is Scene.City.CityScene && GameData.gameData.Logined));
 		}
 
 		[Fact]
@@ -151,7 +114,7 @@ namespace GameTests
 		[Fact]
 		public void FinishingTheRecruitQuestsShowsItsMessage()
 		{
-			SignIn("10002", true);
+			EnterCity("10002", true);
 			while (GameData.gameData.userData.CurNewerTask != 0)
 			{
 				int task = GameData.gameData.userData.CurNewerTask;
@@ -164,7 +127,7 @@ namespace GameTests
 		[Fact]
 		public void SettingsAndRecordsSurviveARestartPerRole()
 		{
-			SignIn("10001");
+			EnterCity("10001");
 			SaveData save = SaveData.saveData;
 			save.Notification = 0;
 			save.Bgm = false;
@@ -180,13 +143,13 @@ namespace GameTests
 				new object[] { save.Notification, save.Bgm, save.Sfx, save.ShowBuildingLv, save.HotSaleKey, save.LastServer });
 			Assert.True(Game.bgmSource.mute && Game.sfxSource.mute);
 
-			SignIn("10001");
+			EnterCity("10001");
 			SaveData.EventSaveData e = SaveData.saveData.UserEvent[5];
 			Assert.True(e.EventID == 1001 && e.TimeStr == "1/2/2030" && e.Twitter && !e.Facebook);
 			Assert.Equal("point100", SaveData.saveData.GetStoreSave().itemID);
 
-			File.Delete(UserFile);
-			SignIn("10002", true);
+			File.Delete(Path.Combine(dataPath, "playphone_user.txt"));
+			EnterCity("10002", true);
 			Assert.Empty(SaveData.saveData.UserEvent);
 			Assert.Null(SaveData.saveData.GetStoreSave());
 		}
