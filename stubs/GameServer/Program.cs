@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the share server (server list, notice board, hot-sale offer), the
 // translation service and the game server (game.ashx), one HTTP server on 127.0.0.1 (--port N, default
-// 8080) around the World loaded from world.xml beside it. /test/pay?tid=ID is for tests only: it marks
-// the PlayPhone transaction ID paid, so that My_AddPoint credits it.
+// 8080) around the World loaded from world.xml beside it. /test/pay?tid=ID is served only when the tests
+// start it with --test: it marks the PlayPhone transaction ID paid, so that My_AddPoint credits it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +18,8 @@ namespace GameServer
 	/// </summary>
 	public static class Program
 	{
+		private static bool test;
+
 		public static void Main(string[] args)
 		{
 			int port = 8080;
@@ -26,6 +28,7 @@ namespace GameServer
 			{
 				port = int.Parse(args[i + 1]);
 			}
+			test = Array.IndexOf(args, "--test") >= 0;
 			World world = new World(Path.Combine(AppContext.BaseDirectory, "world.xml"));
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -85,7 +88,7 @@ namespace GameServer
 					string lang = langpair.Substring(langpair.IndexOf('|') + 1);
 					Json(context, new { responseData = new { translatedText = world.Translate(q("q"), lang) }, responseDetails = (string)null, responseStatus = 200 });
 					break;
-				case "/test/pay":
+				case "/test/pay" when test:
 					world.Pay(q("tid"));
 					Write(context, "text/plain", Encoding.UTF8.GetBytes("paid " + q("tid")));
 					break;
