@@ -3,8 +3,9 @@ using UnityEngine;
 using MyGUI;
 
 /// <summary>
-/// A message with a row of buttons, shown on top of the current popups. A button closes the box
-/// and gives its caption to the callback.
+/// A message with a row of buttons, shown on top of the current popups, one box at a time: a new
+/// box takes the place of the one shown, which gets no callback. A button closes the box and gives
+/// its caption to the callback.
 /// </summary>
 public class MessageBox : WindowUIEx
 {
@@ -55,6 +56,7 @@ public class MessageBox : WindowUIEx
 
 	public static MessageBox Show(string text, string title = null, Callback callback = null, params string[] buttons)
 	{
+		CloseAll();
 		MessageBox box = new MessageBox(text, title, callback, buttons);
 		boxes.Add(box);
 		box.AddToPopup();

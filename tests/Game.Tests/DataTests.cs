@@ -81,7 +81,7 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void ADroppedConnectionStopsTheBattlesAndCancelGoesBackToLogin()
+		public void ADroppedConnectionStopsTheBattlesAndAFailedReentryGoesBackToLogin()
 		{
 			EnterCity();
 			Click("OK");
@@ -91,8 +91,13 @@ namespace GameTests
 			Assert.True(WaitFor("You have been disconnected from the server. Reconnecting..."));
 			FieldInfo timer = typeof(Scene.War.BattleProcessor).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic);
 			Assert.False(((Core.Timer)timer.GetValue(Game.game.battleProcessor)).started);
-			Click("Cancel");
-			Assert.True(Until(() => Game.game.scene is Scene.Login.LoginScene && !Shows("Reconnecting")));
+			// Re-entry is tried only with a Cylero or Game Center login, which the Android build never has,
+			// so its failure is handed to the game as the re-entry would report it.
+			typeof(Game).GetMethod("HandleGameDatagameDataOnEnterGameFail", BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(Game.game, new object[] { new GameEventArgs(GameCmd.My_Heart, "1", "Entry refused.", "0", null) });
+			Assert.True(Until(() => Shows("Entry refused.") && !Shows("Reconnecting")));
+			Click("OK");
+			Assert.True(Until(() => Game.game.scene is Scene.Login.LoginScene && !Shows("Entry refused.")));
 		}
 
 		[Fact]

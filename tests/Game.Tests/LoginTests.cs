@@ -103,9 +103,11 @@ namespace GameTests
 			Data.GameData.gameData.OnEnterGameFail += e => message = e.message;
 			Signal("KILL");
 			Click("OK");
-			Assert.True(Until(() => message != null && Shows(message)));
+			Assert.True(Until(() => message != null && Shows(message) && !Shows("Entering game...")));
 			Click("OK");
-			Assert.True(WaitFor("Enter Game"));
+			// No wait box is left over the menu.
+			Click("Enter Game");
+			Assert.True(WaitFor("Select Server"));
 		}
 
 		[Fact]

@@ -184,7 +184,6 @@ namespace MyGUI
                         }
                         else
                         {
-                            MessageBox.CloseAll();
                             MessageBox.Show("Purchase successfully, you will get " + temPoint + " C later.", null, null, "OK");
                         }
 

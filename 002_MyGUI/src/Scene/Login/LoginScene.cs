@@ -771,7 +771,7 @@ namespace Scene.Login {
 		
 		private void HandleGameDatagameDataOnCreateUserRoleFail(GameEventArgs e) {
 			CreateRole_EventRemove();
-			MessageBox.CloseAll();
+			
 			message = e.message;
 			nextState = State.CreateRoleFail;
 		}
@@ -812,7 +812,6 @@ namespace Scene.Login {
 		
 		private void HandleGameDatagameDataOnEnterGameFail(GameEventArgs e) {
 			EnterGame_EventRemove();
-			MessageBox.CloseAll();
 			message = e.message;
 			nextState = State.LoginFail;
 		}
