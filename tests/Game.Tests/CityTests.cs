@@ -106,7 +106,7 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void BackGoesToSpaceFromTheMainCityAndToThePlanetFromAnother()
+		public void BackGoesToSpaceFromTheMainCityAndToThePlanetFromAnotherThenUpToSpace()
 		{
 			OpenCity();
 			Click("Back");
@@ -117,6 +117,12 @@ namespace GameTests
 			Assert.True(Until(() => Game.game.scene is Scene.Planet.PlanetScene));
 			Click("Beta Outpost");
 			Assert.True(Until(() => Game.game.scene is CityScene && GameData.gameData.userData.curCityID == 2));
+			Click("Back");
+			Assert.True(Until(() => Game.game.scene is Scene.Planet.PlanetScene));
+			Click("Back");
+			Assert.True(Until(() => Game.game.scene is Scene.Space.SpaceScene));
+			Click("Alpha Base");
+			Assert.True(Until(() => Game.game.scene is CityScene && GameData.gameData.userData.curCityID == 1));
 		}
 
 		[Fact]

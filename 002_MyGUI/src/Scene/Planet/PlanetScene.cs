@@ -6,7 +6,8 @@ using MyGUI;
 namespace Scene.Planet
 {
     /// <summary>
-    /// The planet of a city (the int given to Init): the city to tap to enter it.
+    /// The planet of a city (the int given to Init): the city to tap to enter it, and Back, placed as
+    /// the city's, up to the space scene.
     /// </summary>
     public class PlanetScene : IScene
     {
@@ -46,6 +47,10 @@ namespace Scene.Planet
             if (SoundButton.OnGUI(new Rect(10, 36, Game.screenWidth - 20, 26), city.CityName, GUIStyles.button))
             {
                 Game.game.ChangeScene(new Scene.City.CityScene(), cityID);
+            }
+            else if (SoundButton.OnGUI(new Rect(2, Game.screenHeight - 36 - 2, 60, 36), "Back", GUIStyles.button))
+            {
+                Game.game.ChangeScene(new Scene.Space.SpaceScene(), null);
             }
             GUI.enabled = true;
         }
