@@ -62,10 +62,16 @@ namespace Player
 				case "quit":
 					return false;
 				case "screen":
+					// As the phone's renderer: the stage's quads of the frame first (the stage is drawn under
+					// the GUI), named by texture and the text they carry, then the GUI controls.
+					foreach (Core.DrawBatch.Quad q in Core.DrawBatch.batch.flushed)
+					{
+						string name = q.texture == null ? string.Empty : q.texture.name;
+						Print("sprite", q.text == null ? name : name + " " + q.text, q.rect, true);
+					}
 					foreach (DrawnControl c in EngineHost.Drawn)
 					{
-						Console.WriteLine("{0} \"{1}\" {2},{3},{4},{5}{6}", c.kind, c.text.Replace("\n", "\\n"),
-							F(c.rect.x), F(c.rect.y), F(c.rect.width), F(c.rect.height), c.enabled ? string.Empty : " (disabled)");
+						Print(c.kind, c.text, c.rect, c.enabled);
 					}
 					return true;
 				case "frames" when n.Length == 1 && n[0] >= 0:
@@ -138,6 +144,12 @@ namespace Player
 		{
 			return EngineHost.Drawn.LastOrDefault(c => c.enabled && c.kind != "label" && c.kind != "box" && c.kind != "texture"
 				&& (exact ? c.text == text : c.text.Contains(text)));
+		}
+
+		private static void Print(string kind, string text, Rect rect, bool enabled)
+		{
+			Console.WriteLine("{0} \"{1}\" {2},{3},{4},{5}{6}", kind, text.Replace("\n", "\\n"),
+				F(rect.x), F(rect.y), F(rect.width), F(rect.height), enabled ? string.Empty : " (disabled)");
 		}
 
 		private static string F(float v)
