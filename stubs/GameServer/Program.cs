@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the share server (server list, notice board, hot-sale offer), the
 // translation service and the game server (game.ashx), one HTTP server on 127.0.0.1 (--port N, default
-// 8080) around the World loaded from world.xml beside it. /test/pay?tid=ID is served only when the tests
-// start it with --test: it marks the PlayPhone transaction ID paid, so that My_AddPoint credits it.
+// 8080) around the World loaded from world.xml beside it (or the file --world names). /test/pay?tid=ID is
+// served only when the tests start it with --test: it marks the PlayPhone transaction ID paid, so that
+// My_AddPoint credits it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +30,8 @@ namespace GameServer
 				port = int.Parse(args[i + 1]);
 			}
 			test = Array.IndexOf(args, "--test") >= 0;
-			World world = new World(Path.Combine(AppContext.BaseDirectory, "world.xml"));
+			int w = Array.IndexOf(args, "--world");
+			World world = new World(w >= 0 && w + 1 < args.Length ? args[w + 1] : Path.Combine(AppContext.BaseDirectory, "world.xml"));
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();

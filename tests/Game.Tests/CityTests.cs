@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Core;
 using Data;
 using Data.Classes;
@@ -56,16 +59,45 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void CollectingGrowsTheBarAndASecondTapWaitsForTheFirstReply()
+		public void CollectingGrowsTheBarFloatsTheNumberAndASecondTapWaitsForTheFirstReply()
 		{
 			OpenCity();
 			Queue<int> queue = Field<Queue<int>>(city, "collectResSendQueue");
+			Func<DrawBatch.Quad> number = () => DrawBatch.batch.flushed.FirstOrDefault(q => q.text == "a+100");
 			QuickTap(ToScreen(Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 2)));
 			QuickTap(ToScreen(Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 7)));
 			Assert.Equal(new[] { 7 }, queue);
 			Assert.True(WaitFor("a 600"));
+			Assert.True(Until(() => number() != null));
+			float y = number().rect.y;
+			Run("frames 5");
+			Assert.True(number().rect.y < y);
 			Assert.True(WaitFor("b 330"));
 			Assert.Empty(queue);
+			Assert.True(Until(() => number() == null && !Sprites.OfType<NumSpr>().Any(), 60));
+		}
+
+		[Fact]
+		public void TheHeartbeatBringsTheServersBroadcastUnderTheTopBar()
+		{
+			OpenCity();
+			Assert.False(Shows("The stand-in server is open."));
+			EngineHost.Frame(31f);
+			Assert.True(WaitFor("The stand-in server is open. Good luck, commanders!"));
+		}
+
+		[Fact]
+		public void TheBattleCheckShowsTheResultOfAnAttackOnceItHasArrived()
+		{
+			// A world of this test's own, where Ash's attack arrives a second after the server starts.
+			Directory.CreateDirectory(dataPath);
+			string world = Path.Combine(dataPath, "world.xml");
+			File.WriteAllText(world, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "world.xml")).Replace("<ETime>+90</ETime>", "<ETime>+1</ETime>"));
+			StartServer(world);
+			OpenCity();
+			Thread.Sleep(1000);
+			EngineHost.Frame(11f);
+			Assert.True(WaitFor("Ash attacked Demon Lair: victory!"));
 		}
 
 		[Fact]

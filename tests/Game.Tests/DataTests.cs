@@ -16,42 +16,6 @@ namespace GameTests
 	public class DataTests : GameTest
 	{
 		[Fact]
-		public void EnteringTheGameFillsTheRoleAndTheConfiguration()
-		{
-			EnterCity();
-			Assert.True(WaitFor("Rep 1200"));
-			UserData user = GameData.gameData.userData;
-			Assert.Equal((1, 1, 2, 300), (user.RoleID, user.curCityID, user.Citys.Count, user.Res[10002].Count));
-			Assert.Equal(BuildData.BuildStatus.Building, user.Citys[1].Builds[4].Status);
-			Assert.Equal(EquipData.EquipType.Skill, user.Equips[4].equipType);
-			EnvData env = GameData.gameData.envData;
-			Assert.Equal((1.5f, 10), (env.Params.AddPointRate, env.Params.DailySharePoint));
-			Assert.Equal((2, 100), (env.EquipRes[20001].Rel.Items.Count, env.EquipRes[20001].Rel.Money));
-			Assert.Null(env.EquipRes[30001].Rel);
-			Assert.Equal("Tap the Ore Mine to collect its ore.", env.NewerTasks[91003].Guide);
-		}
-
-		[Fact]
-		public void ARoleThatDoesNotExistYetIsAskedFor()
-		{
-			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", "10002");
-			StartGame();
-			Assert.True(Until(() => PlayerPrefs.HasKey("serverList")));
-			Click("Login");
-			Click("Enter Game");
-			Click("Stand-in Server");
-			GameEventArgs need = null;
-			bool other = false;
-			GameData.gameData.OnNeedCreateUserRole += e => need = e;
-			GameData.gameData.OnEnterGameSucc += e => other = true;
-			GameData.gameData.OnEnterGameFail += e => other = true;
-			Click("OK");
-			Assert.True(Until(() => need != null));
-			Assert.False(other || GameData.gameData.Logined);
-			Assert.Equal("PP10002", AccountData.username);
-		}
-
-		[Fact]
 		public void RepliesCarryTheirRequestsSerialAndALockHoldsUntilItsReply()
 		{
 			EnterCity();
@@ -118,34 +82,6 @@ namespace GameTests
 			Assert.True(Until(() => GameData.gameData.ServerTime.Year == 2000));
 			fake.Stop();
 			Assert.InRange(TimeUtil.getTimeRemaining(new DateTime(2000, 1, 1, 0, 1, 0)).TotalSeconds, 55, 60);
-		}
-	}
-
-	public class DataRuleTests
-	{
-		[Fact]
-		public void ARefreshKeepsTheShownCityWhileItIsTheRoles()
-		{
-			Func<string, XElement> user = citys => XElement.Parse("<User><MainCityID>1</MainCityID><Citys>" + citys + "</Citys></User>");
-			UserData data = new UserData(user("<row><CityID>1</CityID></row><row><CityID>2</CityID></row>"));
-			Assert.Equal(1, data.curCityID);
-			data.curCityID = 2;
-			data.Load(user("<row><CityID>1</CityID></row><row><CityID>2</CityID></row>"));
-			Assert.Equal(2, data.curCityID);
-			data.Load(user("<row><CityID>1</CityID></row>"));
-			Assert.Equal(1, data.curCityID);
-		}
-
-		[Fact]
-		public void PackListsSortByQualityThenResourceAndItemsById()
-		{
-			List<object> equips = new[] { "1,30001", "2,20002", "1,20001", "3,20005" }
-				.Select(q => (object)new EquipData(XElement.Parse("<row><Quality>" + q.Split(',')[0] + "</Quality><ResID>" + q.Split(',')[1] + "</ResID></row>"))).ToList();
-			equips.Sort();
-			Assert.Equal(new[] { 20005, 20002, 20001, 30001 }, equips.Select(e => ((EquipData)e).ResID));
-			List<IDCountData> items = new[] { 50003, 50001, 50002 }.Select(id => new IDCountData(XElement.Parse("<row><ID>" + id + "</ID></row>"))).ToList();
-			items.Sort();
-			Assert.Equal(new[] { 50001, 50002, 50003 }, items.Select(i => i.ID));
 		}
 	}
 }

@@ -30,11 +30,7 @@ namespace GameTests
 			probe.Start();
 			port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			server = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " --port " + port + " --test")
-			{
-				RedirectStandardOutput = true,
-			});
-			server.StandardOutput.ReadLine();
+			StartServer();
 			dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("PLAYPHONE_USER_ID", null);
 			EngineHost.SetHosts(new System.Collections.Generic.Dictionary<string, string>
@@ -42,6 +38,23 @@ namespace GameTests
 				{ "gameserver.example", "127.0.0.1:" + port },
 				{ "ajax.googleapis.com", "127.0.0.1:" + port },
 			});
+		}
+
+		/// <summary>
+		/// (Re)starts this test's game server stand-in on its port, with its own world file if one is given.
+		/// </summary>
+		protected void StartServer(string world = null)
+		{
+			if (server != null)
+			{
+				server.Kill();
+				server.WaitForExit();
+			}
+			server = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " --port " + port + " --test" + (world == null ? string.Empty : " --world " + world))
+			{
+				RedirectStandardOutput = true,
+			});
+			server.StandardOutput.ReadLine();
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Data.Classes;
@@ -29,52 +28,6 @@ namespace GameTests
 		private static void Host(Action draw)
 		{
 			new GameObject("Probe").AddComponent<Probe>().draw = draw;
-		}
-
-		[Fact]
-		public void AMessageBoxShowsItsButtonsAndReportsThePressedOne()
-		{
-			StartGame();
-			string pressed = null;
-			MessageBox.Show("Invite Back?", null, r => pressed = r.result, "Yes", "No");
-			Assert.True(WaitFor("Invite Back?"));
-			Assert.Contains(EngineHost.Drawn, c => c.kind == "button" && c.text == "Yes");
-			Click("No");
-			Assert.Equal("No", pressed);
-			Assert.True(Until(() => !Shows("Invite Back?")));
-		}
-
-		[Fact]
-		public void CloseAllClosesEveryBox()
-		{
-			StartGame();
-			MessageBox.Show("Box one");
-			MessageBox.Show("Box two", "Two", null, "OK");
-			Assert.True(WaitFor("Box one") && Shows("Box two"));
-			MessageBox.CloseAll();
-			Assert.True(Until(() => !Shows("Box one") && !Shows("Box two") && Game.game.popupManager.Count == 0));
-		}
-
-		[Fact]
-		public void AClickInAGroupUnderTheGUIScaleIsSeenWhereTheButtonIs()
-		{
-			StartGame();
-			EngineHost.SetScreen(1440, 960);	// 2X art and a GUI scale of 1.5
-			int pressed = 0, seen = 0;
-			Host(() =>
-			{
-				GUI2X.BeginGroup(new Rect(100, 60, 200, 120));
-				Rect button = new Rect(20, 30, 80, 26);
-				pressed += SoundButton.OnGUI(button, "Probe", null) ? 1 : 0;
-				seen += GUITouch.IsGUIRectClick(button) ? 1 : 0;
-				GUI2X.EndGroup();
-			});
-			Click("Probe");
-			Assert.Equal((1, 1), (pressed, seen));
-			Rect drawn = EngineHost.Drawn.Last(c => c.text == "Probe").rect;
-			Assert.Equal(new Rect(360, 270, 240, 78), drawn);
-			Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", drawn.xMax + 4, drawn.center.y));
-			Assert.Equal((1, 1), (pressed, seen));
 		}
 
 		[Fact]

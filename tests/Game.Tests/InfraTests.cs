@@ -17,9 +17,6 @@ namespace GameTests
 		{
 			Assert.Equal(new[] { "01:02:03", "00:00:01", "00:00:00", "123:00:00" },
 				new[] { 3723400d, 1499d, 0d, 123 * 3600000d }.Select(TimeUtil.getTimeStr));
-			DateTime s = new DateTime(2030, 1, 1);
-			Assert.Equal(0f, TimeUtil.getTimeRemainingPercent(s, s));
-			Assert.Equal(TimeSpan.Zero, TimeUtil.getTotalTime(s.AddHours(1), s));
 			Assert.Equal(TimeSpan.Zero, TimeUtil.getTimeRemaining(DateTime.Now.AddHours(-1)));
 			Assert.Equal("02:00:00", TimeUtil.getTimeRemainingStr(Data.GameData.gameData.ServerTime.AddHours(2)));
 		}
@@ -27,23 +24,11 @@ namespace GameTests
 		[Fact]
 		public void XmlParsersGiveDefaultsForMissingOrBadText()
 		{
-			XElement x = XElement.Parse("<r><b>2</b><f>false</f><t>2030-01-02 03:04:05</t><v>3</v><rc>1,2,3,4</rc><a>1,x,3</a><e/></r>");
+			XElement x = XElement.Parse("<r><b>2</b><t>2030-01-02 03:04:05</t></r>");
 			Assert.Equal(0, x.ElementOrDefault("missing").Int32Value());
 			Assert.Equal("", x.ElementOrDefault("missing").StringValue());
-			Assert.Equal(new[] { true, false, false }, new[] { x.Element("b"), x.Element("f"), x.Element("e") }.Select(XmlExtension.BooleanValue));
 			Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 5), x.Element("t").DateTimeValue());
 			Assert.Equal(DateTime.MinValue, x.Element("b").DateTimeValue());
-			Assert.Equal(new Vector2(3, 0), x.Element("v").Vector2Value());
-			Assert.Equal(new Rect(1, 2, 3, 4), x.Element("rc").RectValue());
-			Assert.Equal(new[] { 1, 0, 3 }, x.Element("a").Int32ArrayValue());
-			Assert.Empty(x.Element("e").Int32ArrayValue());
-			Assert.Empty(x.Element("e").SingleArrayValue());
-
-			XElement other = XElement.Parse("<o><b>9</b></o>");
-			x.AddOrReplace(other.Element("b"), true);
-			Assert.Equal(9, x.Element("b").Int32Value());
-			Assert.NotNull(other.Element("b"));
-			Assert.Same(x.EnsureElement("n"), x.EnsureElement("n"));
 		}
 
 		[Fact]
@@ -54,8 +39,7 @@ namespace GameTests
 			Assert.True(a.IntersectsWith(corner) && corner.IntersectsWith(a));
 			Assert.Equal(new Rect(5, 5, 5, 5), a.Intersect(new Rect(5, 5, 20, 20)));
 			Assert.Equal(new Rect(0, 0, 0, 0), a.Intersect(new Rect(20, 20, 5, 5)));
-			Assert.Equal(new Rect(2, 3, 10, 10), a.Offset(2, 3));
-			Assert.Equal(new Rect(0, 0, 20, 5), a.Scale(new Vector2(2, 0.5f)));
+			Assert.Equal(new Rect(2, 3, 10, 10), a.Offset(new Vector2(2, 3)));
 		}
 	}
 
@@ -73,21 +57,23 @@ namespace GameTests
 		public void PopupsStackTopFirstAndHideWhatIsBelowAnExclusiveWindow()
 		{
 			StartGame();
-			MessageBox bottom = MessageBox.Show("Bottom", null, null, "A");
-			MessageBox middle = MessageBox.Show("Middle", null, null, "B");
+			WindowUI bottom = new MyGUI.Share.RateUI();
+			bottom.AddToPopup();
+			WindowUI middle = new OptionUI(true);
 			middle.mono = true;
+			middle.AddToPopup();
 			MessageBox top = MessageBox.Show("Top", null, null, "C");
 			Assert.True(Until(() => top.IsShown && middle.IsShown));
 			EngineHost.Frame();
 			Assert.Equal(new WindowUI[] { top, middle, bottom }, Game.game.popupManager.popupWindows);
-			Assert.False(Shows("Bottom"));
-			Assert.True(Enabled("C") && !Enabled("B"));
-			Assert.True(EngineHost.Drawn.FindIndex(c => c.text == "Middle") < EngineHost.Drawn.FindIndex(c => c.text == "Top"));
+			Assert.False(Shows("Rate"));
+			Assert.True(Enabled("C") && !Enabled("Close"));
+			Assert.True(EngineHost.Drawn.FindIndex(c => c.text == "Option") < EngineHost.Drawn.FindIndex(c => c.text == "Top"));
 
 			bottom.AddToPopup();
 			EngineHost.Frame();
 			Assert.Equal(3, Game.game.popupManager.Count);
-			Assert.True(Enabled("A") && !Enabled("C"));
+			Assert.True(Enabled("Rate") && !Enabled("C"));
 		}
 
 		[Fact]

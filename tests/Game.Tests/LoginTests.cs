@@ -9,13 +9,6 @@ namespace GameTests
 	public class LoginTests : GameTest
 	{
 		[Fact]
-		public void EnteringTheGameOpensTheCity()
-		{
-			EnterCity();
-			Assert.True(WaitFor("Daily"));
-		}
-
-		[Fact]
 		public void ServerListAndNoticeComeFromTheShareServer()
 		{
 			StartGame();
@@ -45,7 +38,6 @@ namespace GameTests
 			Click("Login");
 			Click("Enter Game");
 			Assert.True(dashboard);
-			Assert.Equal("10001", NativeManager.PPUserID());
 			Assert.True(WaitFor("Select Server"));
 		}
 

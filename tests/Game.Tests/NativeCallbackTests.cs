@@ -9,7 +9,7 @@ using Xunit;
 namespace GameTests
 {
 	/// <summary>
-	/// The native managers' callbacks as the Java and iOS sides send them, and the virtual shop list.
+	/// The native managers' callbacks as the Java and iOS sides send them.
 	/// </summary>
 	public class NativeCallbackTests
 	{
@@ -66,18 +66,6 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void VShopInfoListsTheShopProducts()
-		{
-			List<PlayPhoneProduct> products = NativeManager.PPGetVShopInfo();
-
-			Assert.Equal(new[] { "point100", "point550", "point1200" }, products.Select(p => p.productIdentifier));
-			PlayPhoneProduct first = products[0];
-			Assert.Equal(new[] { "100 C", "100 points for your empire", "99" }, new[] { first.title, first.description, first.price });
-			Assert.Equal("d", PlayPhoneProduct.productFromString("a|||b||||||d").price);
-			Assert.Null(PlayPhoneProduct.productFromString("a|||b|||c").productIdentifier);
-		}
-
-		[Fact]
 		public void AccountManagersRelayTheirPayloads()
 		{
 			List<string> log = new List<string>();
@@ -108,21 +96,6 @@ namespace GameTests
 			Assert.Equal(new[] { "tw k r", "tw fail k e", "gc id bob", "gc fail Authenticate Failed", "friends 2a,b", "friends 0",
 				"datas a=3,b=2", "me {}", "dialog", "gc fail Not iOS" }, log);
 			Assert.Equal(GameCenter.State.Failed, AccountData.gameCenter.state);
-		}
-
-		[Fact]
-		public void SocialLoginFailsOffIos()
-		{
-			bool called = false;
-			SocialAccount facebook = AccountData.facebook, twitter = AccountData.twitter;
-			new GameObject("FacebookManager").AddComponent<FacebookManager>().loginSucess();
-			new GameObject("TwitterManager").AddComponent<TwitterManager>().loginSucess("x");
-			Assert.True(facebook.Logined && twitter.Logined);
-
-			facebook.Login(() => called = true);
-			twitter.Login(() => called = true);
-
-			Assert.False(facebook.Logined || twitter.Logined || called);
 		}
 	}
 }

@@ -121,6 +121,17 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void AHeroOfTheHelpDefenseListShowsTheDetailsTheServerGives()
+		{
+			EnterCityAndDismiss();
+			Game.game.popupManager.AddPopup(new HelpDefUI());
+			Click("Beta Outpost");
+			Assert.True(WaitFor("Nova(Lv: 3)"));
+			TapOn("texture", "2"); // Nova's icon
+			Assert.True(WaitFor("Atk: 30") && Shows("Exp: 40/300"));
+		}
+
+		[Fact]
 		public void MailRepliesAnswersAGuildRequestOnceAndSystemMailOnlyCloses()
 		{
 			EnterCityAndDismiss();
