@@ -1,16 +1,12 @@
-// Stand-in for the PlayPhone Android SDK: MNDirect, the session and the leaderboard score.
+// Stand-in for the PlayPhone Android SDK: MNDirect and the session; a score posted to the leaderboard goes nowhere.
 namespace com.playphone.multinet
 {
 	public static class MNDirect
 	{
 		internal static readonly MNSession session = new MNSession();
 
-		// The last score posted to the leaderboard.
-		public static long PostedScore { get; private set; }
-
 		public static void postGameScore(long score)
 		{
-			PostedScore = score;
 		}
 
 		public static bool isUserLoggedIn()

@@ -22,11 +22,6 @@ namespace UnityEngine
 			type = target.GetType();
 		}
 
-		public void Call(string methodName, params object[] args)
-		{
-			Invoke(methodName, false, args);
-		}
-
 		public T Call<T>(string methodName, params object[] args)
 		{
 			return Convert<T>(Invoke(methodName, false, args));

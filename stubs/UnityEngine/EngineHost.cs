@@ -28,7 +28,6 @@ namespace UnityEngine
 	{
 		public static readonly List<DrawnControl> Drawn = new List<DrawnControl>();
 		public static readonly List<string> OpenedUrls = new List<string>();
-		public static readonly List<string> Sounds = new List<string>();
 
 		// Null = Resources folder beside the running assembly.
 		public static string ResourcesPath;
@@ -60,7 +59,6 @@ namespace UnityEngine
 			Camera.Reset();
 			Drawn.Clear();
 			OpenedUrls.Clear();
-			Sounds.Clear();
 			typed.Clear();
 			Input.mouse = Vector3.zero;
 			Input.down = Input.lastDown = false;

@@ -7,28 +7,20 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, MiddleLeft, MiddleCenter, MiddleRight, LowerRight }
 
-	public enum TextClipping { Overflow, Clip }
+	public enum TextClipping { Overflow }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal }
 
 	public class GUIContent
 	{
 		public string text = string.Empty;
 		public Texture image;
 
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-
-		public static GUIContent none { get { return new GUIContent(); } }
-
-		// What the Drawn list shows for it: the text, else the image's name.
-		internal string Shown { get { return !string.IsNullOrEmpty(text) ? text : (image != null ? image.name ?? string.Empty : string.Empty); } }
 	}
 
 	public class GUIStyleState
@@ -78,8 +70,6 @@ namespace UnityEngine
 
 		private static RectOffset Copy(RectOffset r) { return new RectOffset(r.left, r.right, r.top, r.bottom); }
 
-		public static GUIStyle none { get { return new GUIStyle(); } }
-
 		public float lineHeight { get { return fontSize > 0 ? fontSize + 4 : 16; } }
 
 		private float CharWidth { get { return fontSize > 0 ? fontSize * 0.5f : 7f; } }
@@ -115,10 +105,6 @@ namespace UnityEngine
 	public class GUISkin : Object
 	{
 		public Font font;
-		public GUIStyle box = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter, padding = new RectOffset(4, 4, 4, 4) };
-		public GUIStyle label = new GUIStyle { name = "label", wordWrap = true, padding = new RectOffset(3, 3, 3, 3) };
-		public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter, padding = new RectOffset(6, 6, 3, 3), margin = new RectOffset(4, 4, 4, 4) };
-		public GUIStyle toggle = new GUIStyle { name = "toggle", padding = new RectOffset(15, 0, 3, 0) };
 	}
 
 	public static class GUI
@@ -209,21 +195,11 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Record("label", text, position, false); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("label", text, position, false, style.normal.textColor); }
-		public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image)); }
-		public static void Label(Rect position, GUIContent content) { Record("label", content.Shown, position, false); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("label", content.Shown, position, false); }
 
-		public static void Box(Rect position, string text) { Record("box", text, position, false); }
 		public static void Box(Rect position, string text, GUIStyle style) { Record("box", text, position, false); }
-		public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("box", content.Shown, position, false); }
 
 		public static bool Button(Rect position, string text) { return Clicked(Record("button", text, position, false)); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
-		public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image), null); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Clicked(Record("button", content.Shown, position, false)); }
-
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, null); }
 
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style)
 		{
@@ -236,8 +212,6 @@ namespace UnityEngine
 			Record("toggle", text, position, value);
 			return value;
 		}
-
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return SelectionGrid(position, selected, texts, xCount, null); }
 
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
 		{
@@ -269,12 +243,8 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static string TextField(Rect position, string text) { return DoTextField("textfield", position, text, -1); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return DoTextField("textfield", position, text, -1); }
-		public static string TextField(Rect position, string text, int maxLength) { return DoTextField("textfield", position, text, maxLength); }
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return DoTextField("textfield", position, text, maxLength); }
-		public static string TextArea(Rect position, string text) { return DoTextField("textarea", position, text, -1); }
-		public static string TextArea(Rect position, string text, GUIStyle style) { return DoTextField("textarea", position, text, -1); }
 		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return DoTextField("textarea", position, text, maxLength); }
 
 		// A click gives the field focus; text typed through EngineHost.TypeText goes into the focused field.

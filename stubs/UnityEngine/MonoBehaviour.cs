@@ -13,15 +13,11 @@ namespace UnityEngine
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
 			all.Add(this);
 		}
-
-		public GameObject gameObject { get { return this; } }
 
 		public T AddComponent<T>() where T : Component, new()
 		{
@@ -32,11 +28,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() where T : class
-		{
-			return components.OfType<T>().FirstOrDefault();
-		}
-
 		public T[] GetComponents<T>() where T : class
 		{
 			return components.OfType<T>().ToArray();
@@ -45,11 +36,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return all.FirstOrDefault(g => g.name == name);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null);
 		}
 
 		// Calls the method of that name (with one parameter, or none) on every component that has it.
@@ -79,11 +65,7 @@ namespace UnityEngine
 
 		internal bool started;
 
-		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-
 		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
-
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -215,14 +197,9 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 
-		// What a source plays while not muted is recorded in EngineHost.Sounds (clip name).
 		public void Play()
 		{
 			isPlaying = clip != null;
-			if (clip != null && !mute)
-			{
-				EngineHost.Sounds.Add(clip.name);
-			}
 		}
 
 		public void Stop()
@@ -232,10 +209,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip oneShot)
 		{
-			if (oneShot != null && !mute)
-			{
-				EngineHost.Sounds.Add(oneShot.name);
-			}
 		}
 	}
 

@@ -12,9 +12,6 @@ namespace UnityEngine
 	{
 		public string name { get; set; }
 
-		// As Unity: "if (obj)" tests for null.
-		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null); }
-
 		public override string ToString() { return (name ?? string.Empty) + " (" + GetType().FullName + ")"; }
 	}
 

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Core
 {
     /// <summary>
-    /// A 2D world read from a stage file (Resources group/name, XML): its size, the seeds its
+    /// A 2D world read from a stage file (Resources group/name, XML): its height, the seeds its
     /// sprites are cloned from, and its map layers, drawn in order through the camera.
     /// <code>
     /// &lt;Stage width="1720" height="1100"&gt;
@@ -25,7 +25,6 @@ namespace Core
     public class Stage
     {
         public Camera2D camera = new Camera2D();
-        public float worldWidth;
         public float worldHeight;
         public List<MapLayer> maps = new List<MapLayer>();
         public Dictionary<string, Sprite2D> spriteSeeds = new Dictionary<string, Sprite2D>();
@@ -34,7 +33,6 @@ namespace Core
         {
             TextAsset asset = (TextAsset)Resources.Load(group + "/" + name, typeof(TextAsset));
             XElement root = XElement.Parse(asset.text);
-            this.worldWidth = Number(root.Attribute("width").Value);
             this.worldHeight = Number(root.Attribute("height").Value);
             foreach (XElement node in root.Element("Seeds").Elements("Sprite"))
             {

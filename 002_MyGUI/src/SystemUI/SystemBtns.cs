@@ -18,15 +18,13 @@ namespace SystemUI
         private Rect shareRect;
         private bool shareAvailable;
         private string shareSerialNo;
-        private GlobalEventHandler shareCallback;
 
         /// <summary>
         /// Asks the server when the role last shared; the share button shows when that was before
-        /// today (server time). callback, if any, runs once the answer is in.
+        /// today (server time). Every caller passes a null callback; it is not used.
         /// </summary>
         public void CheckShare(GlobalEventHandler callback)
         {
-            shareCallback = callback;
             GameData.gameData.OnSendCmdReturn -= OnGetLastDailyShareTime;
             GameData.gameData.OnSendCmdReturn += OnGetLastDailyShareTime;
             shareSerialNo = GameData.gameData.SendCmd(GameCmd.My_GetLastDailyShareTime, false);
@@ -43,10 +41,6 @@ namespace SystemUI
             {
                 DateTime last = e.data.ElementOrDefault("UserDailyShare").ElementOrDefault("LastTime").DateTimeValue();
                 shareAvailable = last.Date < GameData.gameData.ServerTime.Date;
-            }
-            if (shareCallback != null)
-            {
-                shareCallback();
             }
         }
 

@@ -13,7 +13,6 @@ namespace Scene.City
     public class BuildingSpr : Sprite2D
     {
         public BuildData data;
-        public int cityClass;
 
         public BuildingSpr(BuildData data, Dictionary<string, Sprite2D> seeds, int cityClass)
         {
@@ -27,7 +26,6 @@ namespace Scene.City
         public void Update(BuildData data, Dictionary<string, Sprite2D> seeds, int cityClass)
         {
             this.data = data;
-            this.cityClass = cityClass;
             Sprite2D seed;
             if (data.Status == BuildData.BuildStatus.Building || data.Status == BuildData.BuildStatus.BuildWait)
             {

@@ -11,12 +11,10 @@ namespace Scene.City
     public class LockSpr : Sprite2D
     {
         public IDCountData data;
-        public int cityClass;
 
         public LockSpr(IDCountData ruin, int cityClass, Dictionary<string, Sprite2D> seeds) : base(seeds["r_ruin"])
         {
             this.data = ruin;
-            this.cityClass = cityClass;
         }
     }
 }

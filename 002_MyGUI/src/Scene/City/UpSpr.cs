@@ -11,8 +11,6 @@ namespace Scene.City
     /// </summary>
     public class UpSpr : Sprite2D
     {
-        public int buildID;
-        public BuildData.BuildStatus status;
         private Dictionary<string, Sprite2D> seeds;
 
         public UpSpr(int buildID, BuildData.BuildStatus status, Dictionary<string, Sprite2D> seeds)
@@ -23,8 +21,6 @@ namespace Scene.City
 
         public void Update(int buildID, BuildData.BuildStatus status)
         {
-            this.buildID = buildID;
-            this.status = status;
             Sprite2D seed = this.seeds[status == BuildData.BuildStatus.UpWait ? "s_upwait" : "s_up"];
             if (this.name != seed.name)
             {
