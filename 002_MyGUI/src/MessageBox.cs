@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using MyGUI;
 
@@ -20,9 +19,9 @@ public class MessageBox : WindowUIEx
 	}
 
 	/// <summary>
-	/// The boxes shown and not yet closed.
+	/// The box shown and not yet closed.
 	/// </summary>
-	static List<MessageBox> boxes = new List<MessageBox>();
+	static MessageBox shown;
 
 	const float width = 240;
 
@@ -58,23 +57,26 @@ public class MessageBox : WindowUIEx
 	{
 		CloseAll();
 		MessageBox box = new MessageBox(text, title, callback, buttons);
-		boxes.Add(box);
+		shown = box;
 		box.AddToPopup();
 		return box;
 	}
 
 	public static void CloseAll()
 	{
-		foreach (MessageBox box in boxes.ToArray())
+		if (shown != null)
 		{
-			box.Close();
+			shown.Close();
 		}
 	}
 
 	public override void Close()
 	{
 		base.Close();
-		boxes.Remove(this);
+		if (shown == this)
+		{
+			shown = null;
+		}
 	}
 
 	protected override void OnWindow(bool enabled)

@@ -18,7 +18,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text = string.Empty;
-		public Texture image;
 
 		public GUIContent(string text) { this.text = text; }
 	}
@@ -93,12 +92,7 @@ namespace UnityEngine
 				return fixedHeight;
 			}
 			string text = content == null ? string.Empty : content.text;
-			float h = CountLines(text, width) * lineHeight;
-			if (content != null && content.image != null)
-			{
-				h = Math.Max(h, content.image.height);
-			}
-			return h + padding.vertical;
+			return CountLines(text, width) * lineHeight + padding.vertical;
 		}
 	}
 

@@ -82,7 +82,7 @@ namespace GameTests
 			typeof(Scene.City.CityScene).GetField("preRoleID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 			typeof(SaveData).GetField("_saveData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			typeof(Game).Assembly.GetType("MyGUI.Share.ShareManager").GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			((System.Collections.IList)typeof(MessageBox).GetField("boxes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+			typeof(MessageBox).GetField("shown", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Data.GameData.Dispose();
 			EngineHost.Reset();
 			EngineHost.SetPersistentDataPath(dataPath);
