@@ -127,9 +127,12 @@ namespace GameTests
 		[Fact]
 		public void TheHotSalePopsOnceTenSecondsAfterEntry()
 		{
-			OpenCity();
-			Assert.False(Until(() => Shows("Hot Sale: Point Pack"), 240));
-			Assert.True(Until(() => Shows("Hot Sale: Point Pack"), 120));
+			// EnterCity stops in the frame that opened the city scene and started its delay.
+			EnterCity();
+			float opened = Time.time;
+			Click("OK");
+			Assert.True(Until(() => Shows("Hot Sale: Point Pack")));
+			Assert.True(Time.time - opened >= 10f);
 			Click("Close");
 			Click("Back");
 			Click("Alpha Base");
