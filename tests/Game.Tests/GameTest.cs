@@ -77,8 +77,6 @@ namespace GameTests
 					}
 				}
 			}
-			SystemUI.SystemBtns.systemBtns = new SystemUI.SystemBtns();
-			MyGUI.ChatUI.chatUI = new MyGUI.ChatUI();
 			typeof(Scene.City.CityScene).GetField("preRoleID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
 			typeof(SaveData).GetField("_saveData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			typeof(Game).Assembly.GetType("MyGUI.Share.ShareManager").GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
@@ -87,6 +85,10 @@ namespace GameTests
 			EngineHost.Reset();
 			EngineHost.SetPersistentDataPath(dataPath);
 			Player.Program.CreateScene();
+			// The city's singletons, which a fresh process makes when the city first uses them: after the
+			// first frame has laid out the screen.
+			SystemUI.SystemBtns.systemBtns = new SystemUI.SystemBtns();
+			MyGUI.ChatUI.chatUI = new MyGUI.ChatUI();
 		}
 
 		/// <summary>

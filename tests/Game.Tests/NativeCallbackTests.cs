@@ -68,6 +68,8 @@ namespace GameTests
 		[Fact]
 		public void AccountManagersRelayTheirPayloads()
 		{
+			// The account is made, and fails off iOS, before the managers report, as at the game's start.
+			Assert.False(AccountData.gameCenter.Logined);
 			List<string> log = new List<string>();
 			TwitterManager.onRequestSucess += (key, result) => log.Add("tw " + key + " " + result);
 			TwitterManager.onRequestFailed += (key, result) => log.Add("tw fail " + key + " " + result);
