@@ -126,9 +126,8 @@ public class TwitterManager : MonoBehaviour
     {
 		Debug.Log("ttrequestSucceeded:"+returnValue);
 		
-		// Payload is "key|||result". If it has fewer than two non-empty parts, result[1] throws
-		// IndexOutOfRangeException, but only when a subscriber is attached.
-		string[] result = returnValue.Split(new string[]{"|||"}, StringSplitOptions.RemoveEmptyEntries);
+		// Payload is "key|||result"; an empty result stays as an empty second part.
+		string[] result = returnValue.Split(new string[]{"|||"}, StringSplitOptions.None);
         if (onRequestSucess != null)
         {
             onRequestSucess(result[0], result[1]);
@@ -137,9 +136,8 @@ public class TwitterManager : MonoBehaviour
     public void requestFailed(string error) 
     { 
 		Debug.Log("ttrequestFailed: "+error);
-        // Same "key|||result" layout as requestSucceeded, and it throws the same way if either
-        // part is missing.
-        string[] result = error.Split(new string[] { "|||" }, StringSplitOptions.RemoveEmptyEntries);
+        // Same "key|||result" layout as requestSucceeded; an empty error stays as an empty second part.
+        string[] result = error.Split(new string[] { "|||" }, StringSplitOptions.None);
         if (onRequestFailed != null)
         {
             onRequestFailed(result[0], result[1]);

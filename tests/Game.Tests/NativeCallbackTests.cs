@@ -85,6 +85,8 @@ namespace GameTests
 
 			tw.requestSucceeded("k|||r");
 			tw.requestFailed("k|||e");
+			tw.requestSucceeded("k|||");
+			tw.requestFailed("k|||");
 			gc.authenticateSucess("id|||bob");
 			Assert.True(AccountData.gameCenter.Logined);
 			gc.authenticateSucess("|||bob");
@@ -95,7 +97,7 @@ namespace GameTests
 			fb.dialogDidComplete("x");
 			GameCenterManager.authenticateLocalPlayer();
 
-			Assert.Equal(new[] { "tw k r", "tw fail k e", "gc id bob", "gc fail Authenticate Failed", "friends 2a,b", "friends 0",
+			Assert.Equal(new[] { "tw k r", "tw fail k e", "tw k ", "tw fail k ", "gc id bob", "gc fail Authenticate Failed", "friends 2a,b", "friends 0",
 				"datas a=3,b=2", "me {}", "dialog", "gc fail Not iOS" }, log);
 			Assert.Equal(GameCenter.State.Failed, AccountData.gameCenter.state);
 		}
