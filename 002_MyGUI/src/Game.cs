@@ -336,6 +336,11 @@ public class Game : MonoBehaviour
 			this.scene.Release ();
 			this.scene = null;
 		}
+		// Scenes pushed under it are released too, with their popup managers.
+		while (this.sceneStack.Count > 0) {
+			this.sceneStack.Pop ().Release ();
+		}
+		this.popupManagerStack.Clear ();
 		
 		// Popups belong to the scene they were opened in, so they are discarded along with it.
 		this.popupManager.Clear();

@@ -17,8 +17,8 @@ public static class NativeUnit
             // the three lists are timed independently.
             System.TimeSpan temp = new System.TimeSpan(0);
             List<JobData> ListData = GameData.gameData.userData.BuildJobs.Values.ToList();
-            // Sorted by descending JobID before the delays are added up.
-            ListData.Sort((JobData a, JobData b) => { return b.JobID - a.JobID; });
+            // Sorted by ascending JobID, the order the jobs were queued in, before the delays are added up.
+            ListData.Sort((JobData a, JobData b) => { return a.JobID - b.JobID; });
             foreach (JobData job in ListData)
             {
                 System.TimeSpan time = TimeUtil.getTimeRemaining(job.ETime);
@@ -33,7 +33,7 @@ public static class NativeUnit
             
             temp = new System.TimeSpan(0);
             ListData = GameData.gameData.userData.TechJobs.Values.ToList();
-            ListData.Sort((JobData a, JobData b) => { return b.JobID - a.JobID; });
+            ListData.Sort((JobData a, JobData b) => { return a.JobID - b.JobID; });
             foreach (JobData job in ListData)
             {
                 System.TimeSpan time = TimeUtil.getTimeRemaining(job.ETime);
@@ -46,7 +46,7 @@ public static class NativeUnit
             
             temp = new System.TimeSpan(0);
             ListData = GameData.gameData.userData.SoldierJobs.Values.ToList();
-            ListData.Sort((JobData a, JobData b) => { return b.JobID - a.JobID; });
+            ListData.Sort((JobData a, JobData b) => { return a.JobID - b.JobID; });
             foreach (JobData job in ListData)
             {
                 System.TimeSpan time = TimeUtil.getTimeRemaining(job.ETime);

@@ -13,6 +13,7 @@ public static class Translate
 {
     static Dictionary<string, string> translates;
     static Queue<string> toTranslate;
+    static int clearCount;
 
     public static string toLang;
 
@@ -56,25 +57,35 @@ public static class Translate
         translates.Remove(text);
         if (toTranslate.Contains(text))
         {
-            // Rebuilds the queue without the text. Removing the head while a request is running
-            // would make the later Dequeue drop another entry.
-            toTranslate = new Queue<string>(toTranslate.Where(i => i != text));
+            // Rebuilds the queue without the text, but keeps the head: its request is running and
+            // the coroutine dequeues it when the request finishes.
+            toTranslate = new Queue<string>(toTranslate.Where((i, n) => n == 0 || i != text));
         }
     }
     public static void Clear()
     {
         translates.Clear();
         toTranslate.Clear();
+        clearCount++;
     }
 
 
     static IEnumerator _Translate()
     {
+        int run = clearCount;
         string text = toTranslate.Peek();
         string q = WWW.EscapeURL(text);
         WWW http = new WWW("https://ajax.googleapis.com/ajax/services/language/translate?v=1.0&q=" + q + "&langpair=%7C" + toLang);
 
         yield return http;
+
+        // A Clear during the request has emptied the queue; the reply is dropped, and a text asked
+        // for since then has started its own coroutine.
+        if (run != clearCount)
+        {
+            http.Dispose();
+            yield break;
+        }
 
         try
         {

@@ -104,6 +104,13 @@ namespace GameTests
 		public void SidebarsOfABuildingAPlotAndARuinChangeTheCity()
 		{
 			OpenCity();
+			// The Gas Plant is drawn over the Command Center's corner: a tap there selects the Gas Plant.
+			BuildingSpr gas = Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 3);
+			Rect corner = gas.cdGroups[0][0];
+			stage.camera.SetPosCenter(gas.X, gas.Y);
+			Run("frames 1");
+			Tap(stage.camera.Trans.MultiplyPoint3x4(new Vector3(gas.X + corner.x + 2, gas.Y + corner.y + 10, 0)));
+			Assert.True(WaitFor("Gas Plant"));
 			TapOn(Sprites.OfType<BuildingSpr>().Single(b => b.data.ID == 6));
 			Assert.True(WaitFor("Barracks"));
 			Assert.True(Shows("Status: Normal"));

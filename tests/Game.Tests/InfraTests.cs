@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using MyGUI;
 using UnityEngine;
@@ -148,6 +150,27 @@ namespace GameTests
 			Translate.Remove("Hello");
 			Assert.Equal("Hello", Translate.GetTranslate("Hello"));
 			Assert.True(Until(() => Translate.GetTranslate("Hello") == "Hola"));
+
+			// The text whose request is running is removed: the entry after it is still asked for.
+			Translate.toLang = "fr";
+			Translate.Clear();
+			Translate.GetTranslate("Hello");
+			Translate.GetTranslate("Attack");
+			Translate.Remove("Hello");
+			Assert.True(Until(() => Queued().Count == 0));
+			Assert.Equal("Attaque", Translate.GetTranslate("Attack"));
+
+			// The cache is cleared while a request runs: its reply is not cached.
+			Translate.Clear();
+			Translate.GetTranslate("Hello");
+			Translate.Clear();
+			Assert.True(Until(() => Translate.GetTranslate("Attack") == "Attaque"));
+			Assert.Equal("Hello", Translate.GetTranslate("Hello"));
+		}
+
+		private static Queue<string> Queued()
+		{
+			return (Queue<string>)typeof(Translate).GetField("toTranslate", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 		}
 	}
 }

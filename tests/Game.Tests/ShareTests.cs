@@ -122,6 +122,7 @@ namespace GameTests
 				Assert.True(Until(() => GameData.gameData.userData.CurNewerTask != task));
 			}
 			Assert.True(Until(() => Shows("Congratulation, you've complate all recruit quest."), 300));
+			Assert.True(WaitFor("Congratulation, you've complate all recruit quest.\nShare it and get 50 C in game!"));
 		}
 
 		[Fact]

@@ -155,7 +155,7 @@ namespace MyGUI
 
             // Replenish is enabled only while materials are short, and Compose only when gold and
             // materials are both enough. Both need a selection.
-            switch (OnGUI_Bottom(btns, new bool[] { selectedEquip != null && !materialEnough, selectedEquip != null && moneyEnough && materialEnough && enabled, enabled },
+            switch (OnGUI_Bottom(btns, new bool[] { selectedEquip != null && !materialEnough && enabled, selectedEquip != null && moneyEnough && materialEnough && enabled, enabled },
                 new GUIStyle[] { GUIStyles.button2, GUIStyles.button, GUIStyles.button }))
             {
                 case BTN_REPLENISH:
@@ -191,13 +191,14 @@ namespace MyGUI
                     {
                         string no = null;
                         GameEventHandler handler = null;
-                        // The handler removes itself on the first command reply of any kind. It
-                        // shows success only when that reply has this request's serial number and
-                        // code "0".
+                        // The handler removes itself on the reply with this request's serial
+                        // number, and shows success when its code is "0".
                         handler = (GameEventArgs args) =>
                         {
+                            if (args.serialNo != no)
+                                return;
                             GameData.gameData.OnSendCmdReturn -= handler;
-                            if (args.serialNo == no && args.code == "0")
+                            if (args.code == "0")
                             {
                                 MessageBox.Show("Compose Successful!", null, null, "OK");
                             }

@@ -168,7 +168,6 @@ namespace MyGUI
 			GUI.enabled = true;
 			Color oldColor = GUI.backgroundColor;
 			GUI.backgroundColor = heroData.RoleID == GameData.gameData.userData.RoleID ? Color.white : Color.green;
-			GUI.backgroundColor = oldColor;
 			GUI2X.BeginGroup(itemRect, frameStyle);
 			//--------
 			icon.OnGUI(iconRect, heroData.Head, heroData.Quality);
@@ -211,6 +210,7 @@ namespace MyGUI
 				GUI2X.Label(labelRect3, heroData.Action.StatusStr + " " + heroData.Action.TimeStr, textStyleL);
 			}
 			GUI2X.EndGroup();			
+			GUI.backgroundColor = oldColor;
 		}
 		
 		protected void On_My_CityHelpAgainstKick(GameEventArgs e)
@@ -225,7 +225,7 @@ namespace MyGUI
 					heros = new List<HeroData>();
 					heros = DataUtil.PareseArrayNode<HeroData>(e.data.Element("HelpAgainst"), "row").ToList();
 					// Heroes still marching toward this city are appended from the war hints. Only
-					// those with time left are kept here, unlike the list handler.
+					// those with time left are kept, as the arrived ones are in the server's list.
 					heros.AddRange(GameData.gameData.userData.WarHint.Where(item => item.Action.Action == ActionType.HelpAgainst && item.Action.DestCity == selectCityID && TimeUtil.getTimeRemaining(item.Action.ETime).TotalMilliseconds > 0).ToList());
 				}
 			}			
@@ -240,7 +240,7 @@ namespace MyGUI
 				{
 					heros = new List<HeroData>();
 					heros = DataUtil.PareseArrayNode<HeroData>(e.data.Element("HelpAgainst"), "row").ToList();
-					heros.AddRange(GameData.gameData.userData.WarHint.Where(item => item.Action.Action == ActionType.HelpAgainst && item.Action.DestCity == selectCityID).ToList());
+					heros.AddRange(GameData.gameData.userData.WarHint.Where(item => item.Action.Action == ActionType.HelpAgainst && item.Action.DestCity == selectCityID && TimeUtil.getTimeRemaining(item.Action.ETime).TotalMilliseconds > 0).ToList());
 				}
                 // The timer restarts even when the reply reports an error, so polling goes on.
                 timer.Start();

@@ -38,6 +38,8 @@ namespace MyGUI
 		private string hintStr;
 		private string shareStr;
 		private int point;
+		private string facebookNo;
+		private string twitterNo;
 
 		public ShareUI(int ID, int eventID, bool showF, bool showT, UIResult.Callback callback)
 			: base()
@@ -268,12 +270,12 @@ namespace MyGUI
 				if (ID > 0)
 				{
 					GameData.gameData.OnSendCmdReturn += new GameEventHandler(Facebook_OnSendCmdReturn);
-					GameData.gameData.SendCmd(GameCmd.My_EventShare, false, new object[] { ID, "Facebook" });
+					facebookNo = GameData.gameData.SendCmd(GameCmd.My_EventShare, false, new object[] { ID, "Facebook" });
 				}
 				else
 				{
 					GameData.gameData.OnSendCmdReturn += new GameEventHandler(Facebook_OnMyDailyShar);
-					GameData.gameData.SendCmd(GameCmd.My_DailyShare, false, new object[] { "facebook" });
+					facebookNo = GameData.gameData.SendCmd(GameCmd.My_DailyShare, false, new object[] { "facebook" });
 				}
 			}
 		}
@@ -285,21 +287,21 @@ namespace MyGUI
 				if (ID > 0)
 				{
 					GameData.gameData.OnSendCmdReturn += new GameEventHandler(Twitter_OnSendCmdReturn);
-					GameData.gameData.SendCmd(GameCmd.My_EventShare, false, new object[] { ID, "Twitter" });
+					twitterNo = GameData.gameData.SendCmd(GameCmd.My_EventShare, false, new object[] { ID, "Twitter" });
 				}
 				else
 				{
 					GameData.gameData.OnSendCmdReturn += new GameEventHandler(Twitter_OnMyDailyShar);
-					GameData.gameData.SendCmd(GameCmd.My_DailyShare, false, new object[] { "twitter" });
+					twitterNo = GameData.gameData.SendCmd(GameCmd.My_DailyShare, false, new object[] { "twitter" });
 				}
 			}
 		}
 
 		private void Twitter_OnMyDailyShar(GameEventArgs args)
 		{
-			if (args.cmd == GameCmd.My_DailyShare)
+			if (args.cmd == GameCmd.My_DailyShare && args.serialNo == twitterNo)
 			{
-				// Unsubscribes on the first My_DailyShare reply, so each click handles exactly one
+				// Unsubscribes on the reply to its own request, so each click handles exactly one
 				// reply.
 				GameData.gameData.OnSendCmdReturn -= Twitter_OnMyDailyShar;
 				SystemUI.SystemBtns.systemBtns.CheckShare(null);
@@ -323,7 +325,7 @@ namespace MyGUI
 
 		private void Facebook_OnMyDailyShar(GameEventArgs args)
 		{
-			if (args.cmd == GameCmd.My_DailyShare)
+			if (args.cmd == GameCmd.My_DailyShare && args.serialNo == facebookNo)
 			{
 				GameData.gameData.OnSendCmdReturn -= Facebook_OnMyDailyShar;
 				SystemUI.SystemBtns.systemBtns.CheckShare(null);
@@ -345,7 +347,7 @@ namespace MyGUI
 
 		private void Facebook_OnSendCmdReturn(GameEventArgs args)
 		{
-			if (args.cmd == GameCmd.My_EventShare)
+			if (args.cmd == GameCmd.My_EventShare && args.serialNo == facebookNo)
 			{
 				GameData.gameData.OnSendCmdReturn -= Facebook_OnSendCmdReturn;
 				// The platform is recorded whatever the server code is, before the success check.
@@ -369,7 +371,7 @@ namespace MyGUI
 
 		private void Twitter_OnSendCmdReturn(GameEventArgs args)
 		{
-			if (args.cmd == GameCmd.My_EventShare)
+			if (args.cmd == GameCmd.My_EventShare && args.serialNo == twitterNo)
 			{
 				GameData.gameData.OnSendCmdReturn -= Twitter_OnSendCmdReturn;
 				if (saveFlag)

@@ -58,10 +58,12 @@ namespace Data.Classes
     /// </summary>
     public class UserEventData
     {
+        public int ID;
         public int EventID;
 
         public UserEventData(XElement node)
         {
+            ID = node.ElementOrDefault("ID").Int32Value();
             EventID = node.ElementOrDefault("EventID").Int32Value();
         }
     }

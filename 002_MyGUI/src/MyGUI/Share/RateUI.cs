@@ -114,11 +114,12 @@ namespace MyGUI.Share
 			}
 
 			joinRect.x = joinRect.x - joinRect.width - 4;
-			// Every click opens the store page and sends another My_GameComment, adding one more
-			// subscription each time.
+			// Every click opens the store page and sends another My_GameComment; the handler is
+			// subscribed once, and the first reply closes the window.
 			if (SoundButton.OnGUI(joinRect, "Rate", btnStyle))
 			{
 				NativeManager.openUrl("itms-apps://ax.itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&id=439608299");
+				GameData.gameData.OnSendCmdReturn -= On_My_GameComment;
 				GameData.gameData.OnSendCmdReturn += new GameEventHandler(On_My_GameComment);
 				GameData.gameData.SendCmd(GameCmd.My_GameComment);
 			}

@@ -13,7 +13,7 @@ namespace MyGUI.Share
 {
 	/// <summary>
 	/// Singleton that stores pending user events from the server and takes one off the queue every
-	/// 3 s.
+	/// 3 s to offer it in a ShareUI.
 	/// </summary>
 	class ShareManager
 	{
@@ -64,7 +64,7 @@ namespace MyGUI.Share
 					{
 						MessageBox.Show("Congratulation, you've complate all recruit quest.\n", null, null, "OK");
 					}
-					OnUIReturn(new UIResult(UIResult.CMD.Close, data.EventID));
+					new ShareUI(data.ID, data.EventID, true, true, OnUIReturn).AddToPopup();
 				}
 			}
 		}
@@ -85,9 +85,10 @@ namespace MyGUI.Share
 
 		private void OnEventChange(GameEventArgs args)
 		{
+			GameData.gameData.OnSendCmdReturn -= gameData_OnSendCmdReturn;
 			GameData.gameData.OnSendCmdReturn += new GameEventHandler(gameData_OnSendCmdReturn);
 			// The serial number ties the reply to this particular request; with overlapping
-			// requests, earlier ones are matched by serial.
+			// requests only the latest reply is taken, as each lists every pending event.
 			serialNo = GameData.gameData.SendCmd(GameCmd.My_EventList, false, new object[] { 1 });
 		}
 

@@ -308,6 +308,8 @@ namespace Scene.City
 
                     try
                     {
+                        if (http2.error != null)
+                            throw new Exception(http2.error);
                         hotSaleImg = http2.texture;
                         File.WriteAllBytes(Application.persistentDataPath + "/hotSale.png", http2.bytes);
                         HotSaleUI h = new HotSaleUI(hotSaleImg, hotSaleETime, hotSaleType);
@@ -631,7 +633,6 @@ namespace Scene.City
                     ruinSpr.Y = posTemp.y;
 
                     this.lockSprDic.Add(ruinData.ID, ruinSpr);
-                    this.stage.maps[0].sprites.Add(ruinSpr);
                     buildersTemp.Add(ruinSpr);
                 }
             }
@@ -1150,7 +1151,7 @@ namespace Scene.City
 
                         // Levels are drawn only for anchors within 30 pixels of the screen. This
                         // avoids labels for sprites that are barely in view.
-                        var viewRect = new Rect(-30, -30, Screen.width + 30, Screen.height + 30);
+                        var viewRect = new Rect(-30, -30, Screen.width + 60, Screen.height + 60);
 
                         var mpos = this.stage.camera.Trans.MultiplyPoint3x4(new Vector3(building.X, building.Y+15, 0));
 
@@ -1288,6 +1289,7 @@ namespace Scene.City
                 if (spriteRect.Contains(worldPos))
                 {
                     clickSpr = spr;
+                    break;
                 }
             }
             if (this.selectSpr != clickSpr)
@@ -1301,8 +1303,8 @@ namespace Scene.City
                     // Collection fires when the resource timer has run out, or during the tutorial
                     // steps that expect a first collection of that resource before it is ready.
                     // Any other tap on the building selects it instead.
-                    if (TimeUtil.getTimeRemaining(b.data.NextCollectTime).TotalMilliseconds <= 0 || ((!collect10001 && (GameData.gameData.userData.CurNewerTask == 91003 || GameData.gameData.userData.CurNewerTask == 92003 || GameData.gameData.userData.CurNewerTask == 93003))
-                        || (!collect10002 && (GameData.gameData.userData.CurNewerTask == 91004 || GameData.gameData.userData.CurNewerTask == 92004 || GameData.gameData.userData.CurNewerTask == 93004))))
+                    if (TimeUtil.getTimeRemaining(b.data.NextCollectTime).TotalMilliseconds <= 0 || ((!collect10001 && b.data.AddResID == 10001 && (GameData.gameData.userData.CurNewerTask == 91003 || GameData.gameData.userData.CurNewerTask == 92003 || GameData.gameData.userData.CurNewerTask == 93003))
+                        || (!collect10002 && b.data.AddResID == 10002 && (GameData.gameData.userData.CurNewerTask == 91004 || GameData.gameData.userData.CurNewerTask == 92004 || GameData.gameData.userData.CurNewerTask == 93004))))
                     {
                         // A building already in flight or already queued is not sent twice. Only
                         // one collect request is sent at a time. Later taps wait in the queue
