@@ -124,7 +124,7 @@ namespace com.unity3d.player
 {
 	public static class UnityPlayer
 	{
-		internal static readonly List<(string obj, string method, string arg)> queue = new List<(string, string, string)>();
+		internal static readonly List<(string objectName, string method, string arg)> queue = new List<(string, string, string)>();
 
 		// Queued; delivered at the start of the next frame via SendMessage to the GameObject of that name.
 		public static void UnitySendMessage(string objectName, string method, string arg)
@@ -137,7 +137,7 @@ namespace com.unity3d.player
 
 		internal static void Deliver()
 		{
-			List<(string obj, string method, string arg)> now;
+			List<(string objectName, string method, string arg)> now;
 			lock (queue)
 			{
 				now = new List<(string, string, string)>(queue);
@@ -145,14 +145,14 @@ namespace com.unity3d.player
 			}
 			foreach (var m in now)
 			{
-				GameObject go = GameObject.Find(m.obj);
+				GameObject go = GameObject.Find(m.objectName);
 				if (go != null)
 				{
 					go.SendMessage(m.method, m.arg);
 				}
 				else
 				{
-					Debug.LogError("UnitySendMessage: no GameObject named " + m.obj);
+					Debug.LogError("UnitySendMessage: no GameObject named " + m.objectName);
 				}
 			}
 		}

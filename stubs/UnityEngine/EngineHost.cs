@@ -41,7 +41,7 @@ namespace UnityEngine
 		// Null = the environment variable UNITY_PERSISTENT_DATA_PATH (or ./persistent). Drops PlayerPrefs' cache.
 		public static void SetPersistentDataPath(string path)
 		{
-			Application.dataPath = path;
+			Application.persistentDataPathOverride = path;
 			PlayerPrefs.DropCache();
 		}
 

@@ -65,14 +65,14 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
-		internal static string dataPath;
+		internal static string persistentDataPathOverride;
 
 		// UNITY_PERSISTENT_DATA_PATH, else "persistent" under the current directory; created on demand.
 		public static string persistentDataPath
 		{
 			get
 			{
-				string path = dataPath ?? Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+				string path = persistentDataPathOverride ?? Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 				if (string.IsNullOrEmpty(path))
 				{
 					path = Path.Combine(Directory.GetCurrentDirectory(), "persistent");

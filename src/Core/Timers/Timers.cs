@@ -1,4 +1,4 @@
-// The given share files import Core.Timers; the declaration alone makes the namespace exist.
+// The namespace Core.Timers is imported by RateUI, ShareUI and ShareManager; nothing comes from it.
 namespace Core.Timers
 {
 }
