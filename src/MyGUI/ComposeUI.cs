@@ -72,14 +72,14 @@ namespace MyGUI
                 selectedLv = lv;
                 // Each Level value's number is the hero level it matches, so Lv10 shows only
                 // equipment whose HeroLevel is exactly 10.
-                int race = (int)lv;
+                int heroLevel = (int)lv;
                 equips.Clear();
                 selectedEquip = null;
                 foreach (var e in GameData.gameData.envData.EquipRes.Values)
                 {
                     // Only items with a recipe (Rel) for the player's own race are listed. Without
                     // the Rel check, the compose and replenish paths would read a null recipe.
-                    if (e.Rel != null && e.Class == GameData.gameData.userData.Race && e.HeroLevel == race)
+                    if (e.Rel != null && e.Class == GameData.gameData.userData.Race && e.HeroLevel == heroLevel)
                     {
                         equips.Add(e);
                     }
@@ -130,7 +130,7 @@ namespace MyGUI
             r.x = 0;
             r.y = 0;
             r.width = 70;
-            r.height = client.height - 38 - r.y;
+            r.height = client.height - bottomHeight - r.y;
             lvList.OnGUI(enabled, r, lvs, (bool enabled2, Rect clip, Rect r1, Level data) =>
             {
                 GUI.enabled = enabled2;
@@ -143,7 +143,7 @@ namespace MyGUI
             r.width = 168;
             r.x = client.width - r.width;
             r.y = 21;
-            r.height = client.height - 38 - r.y;
+            r.height = client.height - bottomHeight - r.y;
             OnGUI_List(enabled, r);
             r.x = 74;
             r.width = client.width - r.x - r.width - 4;

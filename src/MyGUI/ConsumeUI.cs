@@ -104,7 +104,7 @@ namespace MyGUI
                 content = content.Replace("{total}", totalPoint.ToString());
                 // {off} is the discount percent against the full price, rounded up. For example,
                 // point 30 of total 40 gives ceil(25) = 25.
-                content = content.Replace("{off}", Mathf.CeilToInt(100f * (1f - (float)point / (float)totalPoint)).ToString());
+                content = content.Replace("{off}", Mathf.CeilToInt(100f * (1f - (float)point / totalPoint)).ToString());
             }
         }
 

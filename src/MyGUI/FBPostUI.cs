@@ -38,7 +38,7 @@ namespace MyGUI
 
 			GUI.enabled = enabled;
 
-			Rect rect = new Rect(0, 0, client.width, client.height - 38);
+			Rect rect = new Rect(0, 0, client.width, client.height - bottomHeight);
 			// The text area is capped at 140 characters.
 			text = GUI2X.TextArea(rect, text, 140, textfieldStyle);
 
@@ -48,8 +48,7 @@ namespace MyGUI
 
 			// The returned label is matched against the BTN_ constants, so they must stay equal to
 			// the strings in btns.
-			string returnStr = OnGUI_Bottom(btns, new bool[] { enabled, enabled, enabled });
-			switch (returnStr)
+			switch (OnGUI_Bottom(btns, new bool[] { enabled, enabled, enabled }))
 			{
 				case BTN_LOGOUT:
 					Data.AccountData.facebook.Logout();

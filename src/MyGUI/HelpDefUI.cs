@@ -48,8 +48,7 @@ namespace MyGUI
 		    // Starts on the current city, or on the main city when no current city is set, meaning
 		    // curCityID is 0 or less.
 		    selectCityID = GameData.gameData.userData.curCityID > 0 ? GameData.gameData.userData.curCityID : GameData.gameData.userData.MainCityID;
-			Rect rect;
-			rect = new Rect();
+			Rect rect = new Rect();
 			rect.width = Game.screenWidth;
 			rect.height = Game.screenHeight;
 			rect.x = Mathf.FloorToInt((Game.screenWidth - rect.width) / 2f);
@@ -163,7 +162,7 @@ namespace MyGUI
 		private void MyOnGUI(bool enabled, Rect clip, Rect itemRect, HeroData heroData)
 		{
 			// Time left on the hero's action. A value above 0 means the hero is still marching.
-			double btn = TimeUtil.getTimeRemaining(heroData.Action.ETime).TotalMilliseconds;
+			double timeLeft = TimeUtil.getTimeRemaining(heroData.Action.ETime).TotalMilliseconds;
 			
 			GUI.enabled = true;
 			Color oldColor = GUI.backgroundColor;
@@ -180,7 +179,7 @@ namespace MyGUI
 			}			
 			
 			// Speeding up is offered only while the hero is still marching.
-			GUI.enabled = enabled && btn > 0;
+			GUI.enabled = enabled && timeLeft > 0;
 			if (SoundButton.OnGUI(speedRect, "Shortcut", GUIStyles.button2)) 
 			{
 				Game.game.popupManager.AddPopup(new ConsumeUI(PointFuncData.FuncIDs.War_MarchTimeHalf, (GameEventArgs e) => {
@@ -190,7 +189,7 @@ namespace MyGUI
 
 			// Recall is offered only after arrival, only while the action is running, and only
 			// when no other command holds the lock.
-			GUI.enabled = enabled && btn <= 0;
+			GUI.enabled = enabled && timeLeft <= 0;
 			if (heroData.Action.Status == ActionStatus.Run && SoundButton.OnGUI(returnRect, "Invite Back", GUIStyles.button) && !GameData.gameData.cmdLock)
 			{
 				MessageBox.Show("Invite Back?", null, (MessageBox.Result r) => {
@@ -205,7 +204,7 @@ namespace MyGUI
 			//--------			
 			GUI2X.Label(labelRect, heroData.HeroName + "(Lv: " + heroData.Level + ")", textStyleL);
 			GUI2X.Label(labelRect2, heroData.Action.ActionStr + " " + heroData.Action.DestName, textStyleL);
-			if (btn > 0) 
+			if (timeLeft > 0) 
 			{
 				GUI2X.Label(labelRect3, heroData.Action.StatusStr + " " + heroData.Action.TimeStr, textStyleL);
 			}

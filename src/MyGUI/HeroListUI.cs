@@ -45,8 +45,7 @@ namespace MyGUI
 			mono = true;			
 			this.cityID = cityID;
 			this.buildID = buildID;
-			Rect rect;
-			rect = new Rect();
+			Rect rect = new Rect();
 			rect.width = Game.screenWidth;
 			rect.height = 234;
 			rect.x = Mathf.FloorToInt((Game.screenWidth - rect.width) / 2f);
@@ -137,24 +136,24 @@ namespace MyGUI
 			Rect levelRect = new Rect(nameRect.x, nameRect.y + nameRect.height, 160, 16);
 			// Two stat columns sit inside 8 px margins, e.g. a 120 card gives two columns of 52.
 			int w = (int)((itemRect.width - 16) / 2);
-			Rect lefthpRect = new Rect(8, iconRect.y + iconRect.height + 4, w, 16);
-			Rect righthpRect = new Rect(lefthpRect.xMax, lefthpRect.y, w, 16);
-			Rect leftmpRect = new Rect(lefthpRect.x, lefthpRect.yMax, w, 16);
-			Rect rightmpRect = new Rect(leftmpRect.xMax, leftmpRect.y, w, 16);
+			Rect hpRect = new Rect(8, iconRect.y + iconRect.height + 4, w, 16);
+			Rect epRect = new Rect(hpRect.xMax, hpRect.y, w, 16);
+			Rect atkRect = new Rect(hpRect.x, hpRect.yMax, w, 16);
+			Rect defRect = new Rect(atkRect.xMax, atkRect.y, w, 16);
 			// Exp and Action rows use the full frame width because their text is longer.
-			Rect leftatkRect = new Rect(lefthpRect.x, leftmpRect.yMax, frameRect.width, 16);
-			Rect leftdefRect = new Rect(lefthpRect.x, leftatkRect.y + leftatkRect.height, frameRect.width, 16);
+			Rect expRect = new Rect(hpRect.x, atkRect.yMax, frameRect.width, 16);
+			Rect actionRect = new Rect(hpRect.x, expRect.y + expRect.height, frameRect.width, 16);
 			GUI2X.BeginGroup(itemRect);
 			GUI2X.BeginGroup(frameRect, frameStyle);
 			icon.OnGUI(iconRect, heroData.Head, heroData.Quality);
 			QualityLabel.OnGUI(nameRect, heroData.HeroName, heroData.Quality, GUIStyles.textFieldWhite);
 			GUI2X.Label(levelRect, "Level: " + heroData.Level, GUIStyles.textFieldWhite);			
-			GUI2X.Label(lefthpRect, "HP: " + heroData.HP, GUIStyles.textFieldWhite);
-			GUI2X.Label(righthpRect, "EP: " + heroData.MP, GUIStyles.textFieldWhite);
-			GUI2X.Label(leftmpRect, "Atk: " + heroData.Attack, GUIStyles.textFieldWhite);
-			GUI2X.Label(rightmpRect, "Def: " + heroData.Armor, GUIStyles.textFieldWhite);
-			GUI2X.Label(leftatkRect, "Exp: " + heroData.Exp + "/" + heroData.UpExp, GUIStyles.textFieldWhite);
-			GUI2X.Label(leftdefRect, "Action: " + heroData.Action.ActionStr, GUIStyles.textFieldWhite);			
+			GUI2X.Label(hpRect, "HP: " + heroData.HP, GUIStyles.textFieldWhite);
+			GUI2X.Label(epRect, "EP: " + heroData.MP, GUIStyles.textFieldWhite);
+			GUI2X.Label(atkRect, "Atk: " + heroData.Attack, GUIStyles.textFieldWhite);
+			GUI2X.Label(defRect, "Def: " + heroData.Armor, GUIStyles.textFieldWhite);
+			GUI2X.Label(expRect, "Exp: " + heroData.Exp + "/" + heroData.UpExp, GUIStyles.textFieldWhite);
+			GUI2X.Label(actionRect, "Action: " + heroData.Action.ActionStr, GUIStyles.textFieldWhite);			
 			GUI.enabled = enabled && !(GameData.gameData.userData.Money < heroData.Money);
 			GUI2X.EndGroup();
 			GUI.enabled = enabled;

@@ -29,8 +29,7 @@ namespace MyGUI
 			this.cityID = cityID;
 			this.callback = callback;
 			this.heroID = heroID;
-			Rect rect;
-			rect = new Rect();
+			Rect rect = new Rect();
 			rect.width = 240;
 			rect.height = 124;
 			rect.x = Mathf.FloorToInt((Game.screenWidth - rect.width) / 2f);
@@ -60,8 +59,7 @@ namespace MyGUI
 		protected override void OnWindow(bool enabled)
 		{
 			base.OnWindow(enabled);
-			Rect r;
-			r = new Rect(0, 0, client.width, 20);
+			Rect r = new Rect(0, 0, client.width, 20);
 			GUI2X.Label(r, "Input new name: ", textStyleL);
 			r.y = r.yMax;
 			GUI.enabled = enabled;

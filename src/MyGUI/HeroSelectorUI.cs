@@ -28,7 +28,7 @@ namespace MyGUI
 		private HeroIcon heroIcon = new HeroIcon();
 		private VList list = new VList(44, MaxShow);
 		
-		public delegate void OnHeroSelected(int cityID);
+		public delegate void OnHeroSelected(int heroID);
 		private OnHeroSelected callback;
 
 		public HeroSelectorUI(Rect rect, int cityID, Func<HeroData, bool> filter, OnHeroSelected onHeroSelected) : base(rect, "Select hero")
@@ -51,8 +51,6 @@ namespace MyGUI
 			heroDatas = new List<HeroData>(cityData.Heros.Values.Where(filter));
 			heroDatas.Sort((x, y) => y.Level - x.Level);
 			
-			bool ret = false;
-
 			int heroCount = heroDatas.Count;
 			// With no eligible heroes the window closes on its own.
 			if (heroCount <= 0)
@@ -67,7 +65,7 @@ namespace MyGUI
 			// Each row takes 48 px, with the count held between 2 and 4 rows. For example, 3
 			// heroes give 48*3-4 = 140; any count above 4 scrolls.
 			listHeight = 48 * Mathf.Clamp(heroCount, 2, MaxShow) - 4;
-			Rect clientRect = new Rect(client.x, client.y, 200, listHeight + 38);
+			Rect clientRect = new Rect(client.x, client.y, 200, listHeight + bottomHeight);
 			// Window chrome is kept constant: the old client size is swapped for the new one, and
 			// the window is centred again.
 			rect.width = rect.width - client.width + clientRect.width;
@@ -75,7 +73,7 @@ namespace MyGUI
 			rect.height = rect.height - client.height + clientRect.height;
 			rect.y = (Game.screenHeight - rect.height) / 2f;
 			client = clientRect;
-			ret = base.OnGUI(enabled);
+			bool ret = base.OnGUI(enabled);
 			
 			// The selection is handled after drawing, so a click made this frame is delivered,
 			// then cleared, and the window closes.

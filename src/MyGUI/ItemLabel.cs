@@ -14,7 +14,7 @@ namespace MyGUI
 		bool isMouseDown = false;
 
 		public float scrollPosition = 0;
-		IDCountData preEquip = null;
+		IDCountData preItem = null;
 		protected GUIStyle textStyleL;
 		GUIStyle shadowStyleL;
 		protected GUIStyle textStyleR;
@@ -41,9 +41,9 @@ namespace MyGUI
 			UnityEngine.GUI.enabled = true;
 			// A different item (reference comparison) resets the scroll so a new description
 			// starts at the top.
-			if (itemData != preEquip) {
+			if (itemData != preItem) {
 				scrollPosition = 0;
-				preEquip = itemData;
+				preItem = itemData;
 			} 
 			if (frameStyle != null) {
 				GUI2X.BeginGroup (rect, frameStyle);
@@ -55,10 +55,9 @@ namespace MyGUI
 				// throw.
 				GameData.gameData.envData.ItemRes.TryGetValue (itemData.ID, out itemRes);
 				// draw name
-				Rect nameRect = new Rect ();
 				int nameWidth = (int)(rect.width - padding.right - padding.left);
 				int nameHeight = (int)GUI2X.CalcHeight2X (nameStyleL, new GUIContent (itemRes.Name), nameWidth);
-				nameRect = new Rect (padding.left, padding.top, nameWidth, nameHeight);
+				Rect nameRect = new Rect (padding.left, padding.top, nameWidth, nameHeight);
 				// Drawn 2 px down and right before the name itself, so the black copy shows as a
 				// drop shadow.
 				GUI2X.Label (nameRect.Offset (new Vector2 (2, 2)), itemRes.Name, shadowStyleL);
@@ -69,12 +68,12 @@ namespace MyGUI
 				boxRect.y = nameRect.y + nameRect.height;
 				boxRect.width = rect.width - padding.left - padding.right;
 				boxRect.height = rect.height - padding.bottom - boxRect.y;
-				EquipOnGUI (boxRect, padding, itemRes, enabled);
+				TextOnGUI (boxRect, padding, itemRes, enabled);
 			}
 			GUI2X.EndGroup ();
 		}
 
-		void EquipOnGUI (Rect boxRect, RectOffset padding, ItemResData itemRes, bool enabled)
+		void TextOnGUI (Rect boxRect, RectOffset padding, ItemResData itemRes, bool enabled)
 		{
 			// Dragging starts only from a touch that lands inside the description box, so drags
 			// elsewhere do not scroll it.

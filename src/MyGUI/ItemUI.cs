@@ -143,11 +143,11 @@ namespace MyGUI
 			}
 			base.OnWindow (enabled);
 			
-			int tmp = btnInt;
+			int prevBtnInt = btnInt;
 			
 			UnityEngine.GUI.enabled = enabled;
 			btnInt = SoundGrid.OnGUI (btnGridRect, btnInt, gridStrings, 1, GUIStyles.button);
-			if (tmp != btnInt)
+			if (prevBtnInt != btnInt)
 			{
 				selectedItem = null;
 				selectedIndex = 0;

@@ -56,9 +56,9 @@ namespace MyGUI
 			GUI2X.Label (r2, mail.Title, textfieldStyle);
 			r1.width = client.width;
 			r1.y = r1.yMax + 4;
-			// 38 leaves room for the bottom buttons under the body: 24 for the buttons, 12 and 2
+			// bottomHeight leaves room for the bottom buttons under the body: 24 for the buttons, 12 and 2
 			// for spacing.
-			r1.height = client.height - r1.y - 38; // 24 + 12 + 2
+			r1.height = client.height - r1.y - bottomHeight; // 24 + 12 + 2
 			GUI2X.Label (r1, mail.Body, textAreaStyle);
 			
 			string[] b = btns;

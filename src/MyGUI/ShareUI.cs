@@ -177,10 +177,10 @@ namespace MyGUI
 		protected override void OnWindow(bool enabled)
 		{
 			GUI.enabled = enabled;
-			Rect joinRect = new Rect(client.width - 135, client.height - 38 - 24, 112, 32);
+			Rect btnRect = new Rect(client.width - 135, client.height - 38 - 24, 112, 32);
 			// Cancel only acts when the window is enabled; the share buttons below do not check
 			// enabled.
-			if (SoundButton.OnGUI(joinRect, "Cancel", btnStyle2) && enabled)
+			if (SoundButton.OnGUI(btnRect, "Cancel", btnStyle2) && enabled)
 			{
 				Close();
 				if (callback != null)
@@ -191,8 +191,8 @@ namespace MyGUI
 			{
 				// Buttons are laid out right to left: each one moves its own width plus 4 left of
 				// the previous button.
-				joinRect.x = joinRect.x - joinRect.width - 4;
-				if (SoundButton.OnGUI(joinRect, "  Twitter", btnStyle))
+				btnRect.x = btnRect.x - btnRect.width - 4;
+				if (SoundButton.OnGUI(btnRect, "  Twitter", btnStyle))
 				{
 					if (AccountData.twitter.Logined)
 					{
@@ -212,13 +212,13 @@ namespace MyGUI
 						});
 					}
 				}
-				GUI2X.DrawTexture(new Rect(joinRect.x + 10, joinRect.y + 6, 20, 20), twitterIcon);
+				GUI2X.DrawTexture(new Rect(btnRect.x + 10, btnRect.y + 6, 20, 20), twitterIcon);
 			}
 
 			if (showF)
 			{
-				joinRect.x = joinRect.x - joinRect.width - 4;
-				if (SoundButton.OnGUI(joinRect, "      Facebook", btnStyle))
+				btnRect.x = btnRect.x - btnRect.width - 4;
+				if (SoundButton.OnGUI(btnRect, "      Facebook", btnStyle))
 				{
 					if (AccountData.facebook.Logined)
 					{
@@ -237,7 +237,7 @@ namespace MyGUI
 						});
 					}
 				}
-				GUI2X.DrawTexture(new Rect(joinRect.x + 10, joinRect.y + 6, 20, 20), facebookIcon);
+				GUI2X.DrawTexture(new Rect(btnRect.x + 10, btnRect.y + 6, 20, 20), facebookIcon);
 			}
 
 			// Restored so the description can still scroll while the window is disabled.

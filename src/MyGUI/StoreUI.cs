@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Data;
 using Data.Classes;
-using System.Xml.Linq;
 
 namespace MyGUI
 {
@@ -85,7 +84,7 @@ namespace MyGUI
         protected override void OnWindow(bool enabled)
         {
             base.OnWindow(enabled);
-            list.OnGUI(enabled, new Rect(0, 0, client.width, client.height - 38), playPhoneProducts, OnGUI_Item, blankStyle);
+            list.OnGUI(enabled, new Rect(0, 0, client.width, client.height - bottomHeight), playPhoneProducts, OnGUI_Item, blankStyle);
 
             #region 底部按钮
             // Only the Close button exists; the extra flag is not used.
@@ -173,7 +172,7 @@ namespace MyGUI
                         int temPoint = 0;
                         try
                         {
-                            temPoint = XmlExtension.Int32Value(((XContainer)e.data).Element("AddPoint").Element("Point"));
+                            temPoint = XmlExtension.Int32Value(e.data.Element("AddPoint").Element("Point"));
                         }
                         catch (Exception) { }
                         // Zero points, or a reply that could not be read, closes the progress box

@@ -40,7 +40,7 @@ namespace MyGUI
 
 			GUI.enabled = enabled;
 
-			Rect rect = new Rect(0, 0, client.width, client.height - 38);
+			Rect rect = new Rect(0, 0, client.width, client.height - bottomHeight);
 			// Limits the tweet to 140 characters.
 			text = GUI2X.TextArea(rect, text, 140, textfieldStyle);
 
@@ -48,8 +48,7 @@ namespace MyGUI
 			rect.height = 20;
 			rect.width = 80;
 
-			string returnStr = OnGUI_Bottom(btns, new bool[] { enabled, enabled, enabled });
-			switch (returnStr)
+			switch (OnGUI_Bottom(btns, new bool[] { enabled, enabled, enabled }))
 			{
 				case BTN_LOGOUT:
 					Data.AccountData.twitter.Logout();

@@ -187,7 +187,7 @@ namespace MyGUI
 
             oy = Mathf.Clamp(oy, oyMin, 0);
 
-            Rect r2 = new Rect(0, 0, r.width, r.height);
+            Rect clipRect = new Rect(0, 0, r.width, r.height);
 
 
 
@@ -196,9 +196,9 @@ namespace MyGUI
             foreach (T data in datas)
             {
                 // Only rows touching the visible area are drawn; edge contact counts as touching.
-                if (r2.IntersectsWith(itemRect))
+                if (clipRect.IntersectsWith(itemRect))
                 {
-                    onGUI_Item( enabled, r2, itemRect, data);
+                    onGUI_Item( enabled, clipRect, itemRect, data);
                 }
 
                 itemRect.y = itemRect.yMax + gap;

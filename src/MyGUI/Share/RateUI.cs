@@ -35,7 +35,7 @@ namespace MyGUI.Share
 		{
 			Rect rect = new Rect();
 			point = 100;
-			hintStr = "Rate Waruniverse on iTunes and get {Point} C in game!".Replace("{Point}", "100");
+			hintStr = "Rate Waruniverse on iTunes and get {Point} C in game!".Replace("{Point}", point.ToString());
 			rect.width = 408;
 			rect.height = 220;
 			rect.x = Mathf.FloorToInt((Game.screenWidth - rect.width) / 2f);
@@ -107,16 +107,16 @@ namespace MyGUI.Share
 		protected override void OnWindow(bool enabled)
 		{
 			GUI.enabled = enabled;
-			Rect joinRect = new Rect(client.width - 135, client.height - 38 - 24, 112, 32);
-			if (SoundButton.OnGUI(joinRect, "Cancel", btnStyle2) && enabled)
+			Rect btnRect = new Rect(client.width - 135, client.height - 38 - 24, 112, 32);
+			if (SoundButton.OnGUI(btnRect, "Cancel", btnStyle2) && enabled)
 			{
 				Close();
 			}
 
-			joinRect.x = joinRect.x - joinRect.width - 4;
+			btnRect.x = btnRect.x - btnRect.width - 4;
 			// Every click opens the store page and sends another My_GameComment; the handler is
 			// subscribed once, and the first reply closes the window.
-			if (SoundButton.OnGUI(joinRect, "Rate", btnStyle))
+			if (SoundButton.OnGUI(btnRect, "Rate", btnStyle))
 			{
 				NativeManager.openUrl("itms-apps://ax.itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&id=439608299");
 				GameData.gameData.OnSendCmdReturn -= On_My_GameComment;

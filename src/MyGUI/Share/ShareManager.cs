@@ -43,7 +43,7 @@ namespace MyGUI.Share
 
 		public void Logic(bool enabled)
 		{
-			bool flag = this.enabled;
+			bool wasEnabled = this.enabled;
 			this.enabled = enabled;
 			if (enabled && !timer.started)
 			{
@@ -52,7 +52,7 @@ namespace MyGUI.Share
 
 			// Runs straight away when it is first enabled, and after that only when the 3000 ms
 			// timer fires.
-			if (enabled && (flag != enabled || timer.Logic()))
+			if (enabled && (wasEnabled != enabled || timer.Logic()))
 			{
 				// Waits while the new-player task is still active (CurNewerTask not 0) or a
 				// ShareUI is already showing, so only one share popup appears at a time.
