@@ -60,11 +60,11 @@ public static class GUITouch
 				// A wheel step acts as a one-shot zoom. With both distances set to 1, IsZoom holds
 				// for this call, and ZoomDelta becomes 1.2 for scrolling up or 0.8 for scrolling
 				// down.
-				float num = Input.GetAxis ("Mouse ScrollWheel");
-				if (num != 0f) {
+				float scroll = Input.GetAxis ("Mouse ScrollWheel");
+				if (scroll != 0f) {
 					lastZoomDis = 1f;
 					curZoomDis = 1f;
-					zoomDelta = ((num > 0f) ? 1.2f : 0.8f);
+					zoomDelta = ((scroll > 0f) ? 1.2f : 0.8f);
 					// This writes curState directly instead of nextState so that the Zoom entry
 					// reset cannot clear the distances of 1.
 					curState = GUITouch.State.Zoom;
@@ -81,10 +81,10 @@ public static class GUITouch
 					break;
 				}
 				if (IsHold) {
-					Vector2 a = position;
+					Vector2 curPos = position;
 					// Movement of under 8 pixels from the press point still counts as a click,
 					// which absorbs small finger jitter.
-					if (Vector2.Distance (lastPos, a) >= 8f) {
+					if (Vector2.Distance (lastPos, curPos) >= 8f) {
 						nextState = GUITouch.State.Drag;
 					}
 				} else if (IsUp) {
@@ -98,11 +98,11 @@ public static class GUITouch
 				} else if (!Input.GetMouseButton (0)) {
 					nextState = GUITouch.State.Normal;
 				} else {
-					Vector2 a2 = position;
+					Vector2 curPos = position;
 					// dragDelta keeps its last value after the drag ends, so it should be read
 					// only while IsDrag is true.
-					dragDelta = a2 - lastPos;
-					lastPos = a2;
+					dragDelta = curPos - lastPos;
+					lastPos = curPos;
 				}
 				break;
 			case GUITouch.State.Zoom:

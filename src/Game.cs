@@ -307,21 +307,21 @@ public class Game : MonoBehaviour
 		// events, not frames.
 		GUITouch.Logic ();		
 		
-		bool tutorialRunning = MyGUI.TutorialManager.CheckOnGUI(); //教程引导，开启时避免UI被触碰
-	    bool localLockScreen = tutorialRunning && popupManager.Count == 0 && !lockScreen; 
+		bool tutorialAllowsInput = MyGUI.TutorialManager.CheckOnGUI(); //教程引导，开启时避免UI被触碰
+	    bool guiEnabled = tutorialAllowsInput && popupManager.Count == 0 && !lockScreen; 
 		
 		GUI.skin.font = GUIStyles.midFont;
 		GUI.enabled = true;
 		if (scene != null)
-			scene.OnGUI (localLockScreen);
+			scene.OnGUI (guiEnabled);
 		
 		// GUI.enabled is restored to true after each layer, so one layer disabling controls does
 		// not grey out the next.
 		UnityEngine.GUI.enabled = true;	
-		broadcastUI.OnGUI (localLockScreen);
+		broadcastUI.OnGUI (guiEnabled);
 		UnityEngine.GUI.enabled = true;
 		
-		popupManager.OnGUI(!lockScreen && tutorialRunning); //如果引导中的View消失则不再引导
+		popupManager.OnGUI(!lockScreen && tutorialAllowsInput); //如果引导中的View消失则不再引导
 		
 		UnityEngine.GUI.enabled = true;		
 		

@@ -234,10 +234,9 @@ public class NativeManager : MonoBehaviour
 
     public static List<PlayPhoneProduct> PPGetVShopInfo()
     {
-        string productsInfo = null;
         // Products are separated by "||||" and fields by "|||". The outer split uses four bars, so
         // the three-bar field separators stay inside each product.
-        productsInfo = GetManagerC().CallStatic<string>("GetVShopInfo");
+        string productsInfo = GetManagerC().CallStatic<string>("GetVShopInfo");
 
         // A null or empty reply gives an empty list, never null.
         if (!string.IsNullOrEmpty(productsInfo))

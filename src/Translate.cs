@@ -59,7 +59,7 @@ public static class Translate
         {
             // Rebuilds the queue without the text, but keeps the head: its request is running and
             // the coroutine dequeues it when the request finishes.
-            toTranslate = new Queue<string>(toTranslate.Where((i, n) => n == 0 || i != text));
+            toTranslate = new Queue<string>(toTranslate.Where((queued, index) => index == 0 || queued != text));
         }
     }
     public static void Clear()

@@ -289,8 +289,7 @@ namespace Scene.City
                         byte[] imgByte = File.ReadAllBytes(Application.persistentDataPath + "/hotSale.png");
                         hotSaleImg = new Texture2D(830, 420);
                         hotSaleImg.LoadImage(imgByte);
-                        HotSaleUI h = new HotSaleUI(hotSaleImg, hotSaleETime,hotSaleType);
-                        h.AddToPopup();
+                        new HotSaleUI(hotSaleImg, hotSaleETime,hotSaleType).AddToPopup();
                         hotSalePopEnd = true;
                     }
                     catch (Exception e)
@@ -312,8 +311,7 @@ namespace Scene.City
                             throw new Exception(http2.error);
                         hotSaleImg = http2.texture;
                         File.WriteAllBytes(Application.persistentDataPath + "/hotSale.png", http2.bytes);
-                        HotSaleUI h = new HotSaleUI(hotSaleImg, hotSaleETime, hotSaleType);
-                        h.AddToPopup();
+                        new HotSaleUI(hotSaleImg, hotSaleETime, hotSaleType).AddToPopup();
                         hotSalePopEnd = true;
                     }
                     catch (Exception e)
@@ -569,7 +567,6 @@ namespace Scene.City
                                  && (GameData.gameData.userData.CurNewerTask == 91003 || GameData.gameData.userData.CurNewerTask == 92003 || GameData.gameData.userData.CurNewerTask == 93003))
                                 )
                             {
-                                smallSpr = null;
                                 if (!lastResSprDic10001.TryGetValue(builderSpr.data.ID, out smallSpr))
                                 {
                                     smallSpr = this.stage.spriteSeeds["s_res1"].Clone();
@@ -585,7 +582,6 @@ namespace Scene.City
                                 && (GameData.gameData.userData.CurNewerTask == 91004 || GameData.gameData.userData.CurNewerTask == 92004 || GameData.gameData.userData.CurNewerTask == 93004))
                                )
                             {
-                                smallSpr = null;
                                 if (!lastResSprDic10002.TryGetValue(builderSpr.data.ID, out smallSpr))
                                 {
                                     smallSpr = this.stage.spriteSeeds["s_res2"].Clone();
@@ -801,8 +797,7 @@ namespace Scene.City
                         // units moved in 0.25 s with a 0.02 s step gives 8 units per frame.
                         if ((this.drageSpeed != Vector2.zero) && (Time.time - this.doDragStartTime) < 0.5f)
                         {
-                            float temp = Time.fixedDeltaTime / (Time.time - this.doDragStartTime);
-                            this.drageSpeed = (this.doDragStartPos - pos / this.stage.camera.scale) * temp;
+                            this.drageSpeed = (this.doDragStartPos - pos / this.stage.camera.scale) * (Time.fixedDeltaTime / (Time.time - this.doDragStartTime));
                         }
                         else
                         {
@@ -966,8 +961,6 @@ namespace Scene.City
                     {
                         if (this.nextSpr is BuildingSpr)
                         {
-                            BuildingSpr buildingSpr = nextSpr as BuildingSpr;
-
                             if (this.curState != State.Building)
                             {
                                 this.nextState = State.Building;
@@ -996,8 +989,6 @@ namespace Scene.City
                     {
                         if (this.nextSpr is BuildingSpr)
                         {
-                            BuildingSpr buildingSpr = nextSpr as BuildingSpr;
-
                             if (this.curState != State.Building)
                             {
                                 this.nextState = State.Building;
@@ -1035,7 +1026,7 @@ namespace Scene.City
                             // A plot's extra packs two values: 5003 gives curId 5 and curIndex 3,
                             // the same X * 1000 + Y scheme used for building positions.
                             int curId = Mathf.FloorToInt(nextSpr.extra / 1000);
-                            int curIndex = (int)(nextSpr.extra % 1000);
+                            int curIndex = nextSpr.extra % 1000;
                             if (this.curState != State.Build)
                             {
                                 this.nextState = State.Build;

@@ -499,8 +499,8 @@ namespace Scene.Login {
 		/// </summary>
 		private void SelectServer_Init() {
 			NativeManager.PPBtnShow();
-			new SelectServerUI(delegate(bool i) {
-				if (i) {
+			new SelectServerUI(delegate(bool ok) {
+				if (ok) {
 					nextState = State.LoginWait;
 				}
 				else {
