@@ -56,8 +56,8 @@ namespace MyGUI
 			GUI2X.Label (r2, mail.Title, textfieldStyle);
 			r1.width = client.width;
 			r1.y = r1.yMax + 4;
-			// bottomHeight leaves room for the bottom buttons under the body: 24 for the buttons, 12 and 2
-			// for spacing.
+			// bottomHeight leaves room for the bottom buttons under the body: 24 for the buttons, 12
+			// and 2 for spacing.
 			r1.height = client.height - r1.y - bottomHeight; // 24 + 12 + 2
 			GUI2X.Label (r1, mail.Body, textAreaStyle);
 			
